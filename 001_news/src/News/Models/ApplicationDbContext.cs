@@ -1,0 +1,18 @@
+using Microsoft.AspNet.Identity.EntityFramework;
+
+namespace News.Models
+{
+    /// <summary>
+    /// Entity Framework context holding the Identity tables for ApplicationUser accounts.
+    /// </summary>
+    public class ApplicationDbContext : IdentityDbContext<ApplicationUser>
+    {
+        /// <summary>
+        /// The parameterless base constructor uses the connection string named after this context
+        /// type.
+        /// </summary>
+        public ApplicationDbContext() : base()
+        {
+        }
+    }
+}

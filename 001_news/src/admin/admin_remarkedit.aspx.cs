@@ -1,0 +1,151 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using HtmlTextFormat;
+
+namespace news.admin
+{
+	/// <summary>
+	/// 针对 web 应用程序的综合类信息
+	/// </summary>
+	public class admin_remarkedit : System.Web.UI.Page
+	{
+		//私有变量
+		/// <summary>
+		/// 数据连接
+		/// </summary>
+		private string strconn;
+		/// <summary>
+		/// SQL语句
+		/// </summary>
+		private string strsql;
+		/// <summary>
+		/// 数据连接
+		/// </summary>
+		private OleDbConnection myconn;
+		/// <summary>
+		/// OleDbCommand
+		/// </summary>
+		private OleDbCommand cmd;
+		/// <summary>
+		/// OleDbDataReader
+		/// </summary>
+		private OleDbDataReader dr;
+
+		//预处理文本
+		private HtmlTextFormat.TextFormat TxtFormat=new HtmlTextFormat.TextFormat();
+
+		//控件
+		protected System.Web.UI.WebControls.TextBox RemarkBodyTxt;
+		protected System.Web.UI.WebControls.Button RemarkEditBtn;
+		protected System.Web.UI.HtmlControls.HtmlForm RemarkForm;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RemarkBodyValidator;
+	
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		设计器支持所需的方法 - 不要使用代码编辑器修改
+		///		此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.RemarkEditBtn.Click += new System.EventHandler(this.RemarkEditBtn_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+		/// <summary>
+		/// Page_Load 事件,代码执行结构
+		/// </summary>
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			CheckLogin();
+		}
+
+		private void CheckLogin()
+		{
+			if (Session["Admin"] == null || Request.Cookies["MemberName"]==null || Request.Cookies["MemberName"]==null)
+			{
+				//没有登陆的用户，跳转到登陆页面
+				Response.Redirect("admin_login.aspx");
+			}
+			else
+			{
+				//建立数据连接
+				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + 
+					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
+				myconn=new OleDbConnection(strconn);
+				if (Page.IsPostBack==false)
+				{
+					//判断是否有管理此页面的权限
+					bool CheckString=false;
+					strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
+					cmd=new OleDbCommand(strsql,myconn);
+					myconn.Open();
+					dr=cmd.ExecuteReader();
+					if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
+					myconn.Close();
+					if (CheckString==true)
+					{
+						DataLoad();
+					}
+					else
+					{
+						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// 数据装载
+		/// </summary>
+		private void DataLoad()
+		{	
+			if (Convert.ToInt32(Request.QueryString["id"])>0)
+			{
+				//评论内容
+				strsql="Select RemarkBody From Remark Where Remarkid=" + Convert.ToInt32(Request.QueryString["id"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if (dr.Read())
+				{
+					RemarkBodyTxt.Text=TxtFormat.OutString(dr.GetString(0));
+				}
+				myconn.Close();
+			}
+		}
+
+		/// <summary>
+		/// RemarkEditBtn 点击事件,修改评论内容
+		/// </summary>
+		private void RemarkEditBtn_Click(object sender, System.EventArgs e)
+		{
+			strsql="Update Remark Set RemarkBody=? Where Remarkid=" + Convert.ToInt32(Request.QueryString["id"]);
+			cmd=new OleDbCommand(strsql,myconn);
+			cmd.Parameters.Add(new OleDbParameter("@RemarkBody",TxtFormat.InMultiLine(RemarkBodyTxt.Text,255)));
+			myconn.Open();
+			cmd.ExecuteNonQuery();
+			//添加日志
+			strsql="Insert Into Logs (MemberName,LogContent) Values";
+			strsql = strsql + "(?,'修改新闻评论')";
+			cmd=new OleDbCommand(strsql,myconn);
+			cmd.Parameters.Add(new OleDbParameter("@MemberName",Request.Cookies["MemberName"].Value));
+			cmd.ExecuteNonQuery();
+			myconn.Close();
+			Response.Redirect("admin_remark.aspx");
+		}
+	}
+}

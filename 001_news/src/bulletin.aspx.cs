@@ -1,0 +1,117 @@
+namespace news
+{
+	using System;
+	using System.Data;
+	using System.Web;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+	using System.Configuration;
+	using System.Data.OleDb;
+
+	/// <summary>
+	/// Bulletin 的摘要说明。
+	/// </summary>
+	public class bulletin : System.Web.UI.Page
+	{
+		private string strconn,strsql;
+		private OleDbConnection myconn;
+		private OleDbCommand cmd;
+		private OleDbDataReader dr;
+		protected string htmlTitle;
+		protected string Url,Email,Logo,Banner,Style;
+		protected string BulletinTitle,BulletinBody,MemberName,AddDate,EndDate;
+		protected string jsSortNav;
+		protected System.Web.UI.WebControls.DataList NavMenuList;
+		protected System.Web.UI.WebControls.Literal CopyRight;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// 在此处放置用户代码以初始化页面
+			if(!Page.IsPostBack)
+			{
+				this.DataLoad();
+			}
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+        private void DataLoad()
+		{
+			this.BasicInfo();
+			this.MenuLoad();
+			if(Convert.ToInt32(Request.QueryString["id"])>0)
+			{
+				strconn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Server.MapPath(ConfigurationSettings.AppSettings["ConnectionString"]);
+				myconn = new OleDbConnection(strconn);
+				strsql = "Select * From aBulletin Where Bulletinid=" + Convert.ToInt32(Request.QueryString["id"]) + "";
+				cmd = new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr = cmd.ExecuteReader();
+				if (dr.Read())
+				{
+					BulletinTitle = dr.GetValue(1).ToString();
+					BulletinBody = dr.GetValue(2).ToString();
+					MemberName = dr.GetValue(3).ToString();
+					AddDate = Convert.ToDateTime(dr.GetValue(4)).ToShortDateString();
+					EndDate = Convert.ToDateTime(dr.GetValue(5)).ToShortDateString();
+				}
+				myconn.Close();
+			}
+			this.Dispose();
+		}
+        private void BasicInfo()
+		{
+			htmlTitle = ConfigurationSettings.AppSettings["NewsName"] + " - 网站公告";
+			ConfInfo conf = new ConfInfo();
+			conf.Info();
+			if(conf.SysState=="close")
+			{
+				conf.Dispose();
+				Response.Redirect("error.aspx?error=close");
+			}
+			Url = conf.Url;
+			Email = conf.Email;
+			Logo = conf.Logo;
+			Banner = conf.Banner;
+			Style = conf.StyleFilePath;
+			conf.Dispose();
+			CopyRight.Visible = true;
+			CopyRightInfo ObjCopyRight = new CopyRightInfo();
+			CopyRight.Text = ObjCopyRight.CopyRight();
+		}
+		private void MenuLoad()
+		{
+			if(Cache["MainMenu"]==null || Cache["PopMenu"]==null)
+			{
+				NavMenu ObjNav = new NavMenu();
+				ObjNav.PopMenu();
+				Cache["MainMenu"]=ObjNav.ds.Tables["MainMenu"];
+				Cache["PopMenu"]=ObjNav.ChildMenu;
+				ObjNav.ds.Dispose();
+			}
+			DataTable mytab = (DataTable)Cache["MainMenu"];
+			jsSortNav = Cache["PopMenu"].ToString();
+			NavMenuList.DataSource = mytab.DefaultView;
+			NavMenuList.DataBind();
+			mytab.Dispose();
+		}
+	}
+}
