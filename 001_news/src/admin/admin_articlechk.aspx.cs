@@ -173,7 +173,6 @@ namespace news.admin
 			objPage.PageSize = 20;
 			
 			// 分页逻辑
-			int i;
 			// A missing page value converts to 0 and shows the first page; First and Prev links
 			// are set only beyond page 1.
 			if(Convert.ToInt32(Request.QueryString["page"]) <= 1)
@@ -210,7 +209,7 @@ namespace news.admin
 				}
 				// Shows a block of ten numbers around the current page; page 23 gives 20 to 29.
 				// Page 0 is skipped by the range check below.
-				for(i=page/10*10;i<page/10*10+10;i++)
+				for(int i=page/10*10;i<page/10*10+10;i++)
 				{
 					if(i==page)
 					{
