@@ -162,9 +162,9 @@ namespace news
 			//判断是否是最新新闻
 			if (ts.Days < 1)
 			{
-				if (ts.Hours == 0) instr += "<img src='new1.gif' align='absmiddle' border='0'>"; 
-				else if (ts.Hours < 12) instr += "<img src='new2.gif' align='absmiddle' border='0'>"; 
-				else instr += "<img src='new3.gif' align='absmiddle' border='0'>"; 
+				if (ts.Hours == 0) instr += "<img src='images/new1.gif' align='absmiddle' border='0'>"; 
+				else if (ts.Hours < 12) instr += "<img src='images/new2.gif' align='absmiddle' border='0'>"; 
+				else instr += "<img src='images/new3.gif' align='absmiddle' border='0'>"; 
 			}
 			return instr;
 		}

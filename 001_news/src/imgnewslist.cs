@@ -99,7 +99,7 @@ namespace news
 				FootCode = (dr.GetValue(9)==System.DBNull.Value) ? FootCode : dr.GetValue(9).ToString();
 
 				//读取分类信息
-				if ((Convert.ToInt32(dr.GetValue(3))>0)||(Convert.ToInt32(dr.GetValue(2))==0))
+				if ((Convert.ToInt32(dr.GetValue(5))>0)||(Convert.ToInt32(dr.GetValue(2))==0))
 				{
 					//是子栏目
 					strsql="Select Classid,ClassName,Child From aClass Where Parentid=" + Convert.ToInt32(dr.GetValue(2))+" Order By Orderid";

@@ -415,7 +415,6 @@ namespace news
         private void InitializeComponent()
         {
             this.LinkAddBtn.Click += new EventHandler(this.LinkAddBtn_Click);
-            this.ID = "LinkUrlTxt";
             base.Load += new EventHandler(this.Page_Load);
         }
 
@@ -528,7 +527,7 @@ namespace news
                     this.dr = this.cmd.ExecuteReader();
                     if (this.dr.Read())
                     {
-                        if ((this.dr.GetString(1) == strA) || (num2 == 1))
+                        if ((this.dr.GetString(5) == strA) || (num2 == 1))
                         {
                             this.LinkNameTxt.Text = this.TxtFormat.OutString(this.dr.GetValue(1).ToString());
                             this.LinkUrlTxt.Text = this.dr.GetValue(2).ToString();
@@ -607,10 +606,10 @@ namespace news
                 {
                     this.DataLoad();
                 }
-                else
-                {
-                    base.Response.Redirect("index.aspx");
-                }
+            }
+            else
+            {
+                base.Response.Redirect("index.aspx");
             }
         }
 

@@ -71,7 +71,7 @@ namespace news {
 						// The (int) unbox requires Classid to come back as Int32; any other type
 						// throws InvalidCastException.
 						cid=(int)ds.Tables["Class"].Rows[i]["Classid"];
-						strsql=strsql+" Union All (Select Top 4 Articleid,Classid,Title,DateTime,HighLight,TitleImg From Article Where Classid="+cid+" Order By Articleid Desc)";
+						strsql=strsql+" Union All (Select Top 4 Articleid,Classid,Title,DateTime,HighLight,TitleImg From Article Where Classid="+cid+" And ImgNews=1 Order By Articleid Desc)";
 					}
 				}
 				da=new OleDbDataAdapter (strsql, myconn);

@@ -83,6 +83,9 @@ namespace System.Data.OleDb
 			Match select=Regex.Match(cmd.CommandText,@"^\s*Insert\s+Into\s+\w+\s+(Select\s+(.*?)\s+From\s)",RegexOptions.IgnoreCase|RegexOptions.Singleline);
 			if (select.Success)
 				cmd.CommandText=cmd.CommandText.Insert(select.Groups[1].Index,"("+string.Join(",",Columns(table,null).GetRange(0,select.Groups[2].Value.Split(',').Length))+") ");
+			// Jet's Yes is -1, so ordering by a Yes/No column puts its Yes rows first
+			cmd.CommandText=Regex.Replace(cmd.CommandText,@"\bFrom\s+(\w+)\b.*?\bOrder\s+By\s+(?=(\w+))",
+				m => Columns(m.Groups[1].Value,"BIT").Contains(m.Groups[2].Value.ToLower()) ? m.Value+"-" : m.Value,RegexOptions.IgnoreCase|RegexOptions.Singleline);
 			for (int i=0;i<parameters.List.Count;i++)
 			{
 				object v=parameters.List[i].Value ?? DBNull.Value;

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="news.about" %>
+<html>
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8">
+<title><%= htmlTitle %></title>
+<link href="<%= Style %>" rel="stylesheet" type="text/css">
+<script src="js/menu.js"></script>
+<script><%= jsSortNav %></script>
+</head>
+<body>
+<a href="<%= Url %>"><img src="<%= Logo %>" border="0"></a> <img src="<%= Banner %>" border="0">
+<asp:DataList id="NavMenuList" runat="server" RepeatDirection="Horizontal"><ItemTemplate><%# DataBinder.Eval(Container.DataItem, "MenuName") %></ItemTemplate></asp:DataList>
+<h3>网站简介</h3>
+<div><%= AboutTxt %></div>
+<p><a href="index.aspx">返回首页</a> | <a href="mailto:<%= Email %>">联系我们</a></p>
+<p><asp:Literal id="CopyRight" runat="server" Visible="false" /></p>
+</body>
+</html>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="news.admin.admin_topicadd" %>
+<html>
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8">
+<title>添加专题</title>
+</head>
+<body>
+<form id="TopicAddForm" method="post" runat="server">
+专题名称：<asp:TextBox id="TopicTxt" runat="server" />
+<asp:RequiredFieldValidator id="TopicValidator" runat="server" ControlToValidate="TopicTxt" ErrorMessage="请输入专题名称" /><br>
+<asp:Button id="TopicAddBtn" runat="server" Text="添加" />
+</form>
+</body>
+</html>
