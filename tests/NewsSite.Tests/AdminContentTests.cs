@@ -8,13 +8,6 @@ public class AdminContentTests : IClassFixture<Site>
     readonly Site site;
     public AdminContentTests(Site site) { this.site = site; }
 
-    Browser Admin()
-    {
-        var b = new Browser(site);
-        Login.Admin(b);
-        return b;
-    }
-
     /// <summary>The name of the first posted control ending in <paramref name="id"/> in the grid row showing <paramref name="text"/>.</summary>
     static string InRow(string html, string text, string id) =>
         Regex.Match(Regex.Split(html, "<tr").First(r => r.Contains(text)), "(?:name=\"|__doPostBack\\((?:'|&#39;))([^\"'&]*" + id + ")[\"'&]").Groups[1].Value;
@@ -22,7 +15,7 @@ public class AdminContentTests : IClassFixture<Site>
     [Fact]
     public void BulletinsAreAddedListedEditedAndDeletedAndShowOnTheBulletinPage()
     {
-        var b = Admin();
+        var b = Login.Admin(site);
         foreach (var (title, end) in new[] { ("旧公告", "2000-01-01"), ("新公告", "2099-12-31") })
         {
             b.Get("/admin/admin_bulletinadd.aspx");
@@ -49,7 +42,7 @@ public class AdminContentTests : IClassFixture<Site>
     [Fact]
     public void PollsTakeOneItemALineAndTheirChoiceAndHomeFlagsAndShowOnThePollPage()
     {
-        var b = Admin();
+        var b = Login.Admin(site);
         b.Get("/admin/admin_polladd.aspx");
         b.Submit("PollAddBtn", ("VoteTitleTxt", "喜欢哪个"), ("VoteItemsTxt", "甲\r\n乙\r\n丙"), ("MultipleChk", "on"), ("inIndexChk", "on"));
         b.Get("/admin/admin_polladd.aspx");
@@ -79,7 +72,7 @@ public class AdminContentTests : IClassFixture<Site>
     public void SubmittedLinksAreApprovedAndShownOnTheLinksPageAndLinksAreAddedEditedAndDeleted()
     {
         site.Sql("Insert Into aLink (LinkName,LinkUrl,LinkRemark,MemberName,LinkIndex,LinkPassed) Values ('申请站','http://apply.example/','申请的','admin',0,0)");
-        var b = Admin();
+        var b = Login.Admin(site);
         b.Get("/admin/admin_linkadd.aspx");
         b.Submit("LinkAddBtn", ("LinkNameTxt", "管理员站"), ("LinkUrlTxt", "http://admin.example/"), ("LinkRemarkTxt", "加的"), ("LinkIndexChk", "on"));
         Assert.Equal(1L, site.Sql("Select LinkPassed+LinkIndex-1 From aLink Where LinkName='管理员站'"));
@@ -104,7 +97,7 @@ public class AdminContentTests : IClassFixture<Site>
     [Fact]
     public void KeywordsAreAddedWithUrlAndAltAndADuplicateNameUpdatesTheOneThere()
     {
-        var b = Admin();
+        var b = Login.Admin(site);
         foreach (var (name, url, alt) in new[] { ("新闻", "http://a.example/", "甲"), ("体育", "http://b.example/", ""), ("新闻", "http://c.example/", "丙") })
         {
             b.Get("/admin/admin_keyadd.aspx");
@@ -128,7 +121,7 @@ public class AdminContentTests : IClassFixture<Site>
     [Fact]
     public void TopicsAreAddedEditedAndDeletedAndTheirArticlesLoseThem()
     {
-        var b = Admin();
+        var b = Login.Admin(site);
         foreach (var topic in new[] { "专题一", "专题二" })
         {
             b.Get("/admin/admin_topicadd.aspx");

@@ -18,9 +18,21 @@ public static class Login
     public static string Admin(Browser b, string name = AdminName, string pass = AdminPass, string code = null)
     {
         Member(b, name, pass);
-        b.Get("admin/admin_login.aspx");
-        var read = ReadCode(b.Bytes("validatecode.aspx"));
-        return b.Submit("LoginBtn", ("AdminNameTxt", name), ("AdminPwdTxt", pass), ("ValidateTxt", code ?? read));
+        for (int i = 0; ; i++)   // a person whose reading of the image was wrong tries again
+        {
+            b.Get("/admin/admin_login.aspx");
+            var read = ReadCode(b.Bytes("validatecode.aspx"));
+            var page = b.Submit("LoginBtn", ("AdminNameTxt", name), ("AdminPwdTxt", pass), ("ValidateTxt", code ?? read));
+            if (code != null || i == 2 || !page.Contains("验证码错误")) return page;
+        }
+    }
+
+    /// <summary>A new browser logged in as an administrator.</summary>
+    public static Browser Admin(Site site, string name = AdminName, string pass = AdminPass)
+    {
+        var b = new Browser(site);
+        Admin(b, name, pass);
+        return b;
     }
 
     /// <summary>Reads the digits of a verification image with tesseract.</summary>

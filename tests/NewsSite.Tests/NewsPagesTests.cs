@@ -44,6 +44,7 @@ public class NewsPagesTests : IClassFixture<NewsPagesTests.Data>
             Site.Sql("Insert Into Article (Classid,Title,Content,Summary,IndexTop,HeadLine,HighLight,SortTop,ImgNews,AddUserName,Source,SourceUrl,ReMark,Hits) "
                 + "With Recursive n(i) As (Select 1 Union All Select i+1 From n Where i<22) Select 1,'国内'||i,'x<caption>y','摘要国内'||i,0,0,0,0,0,'admin','本站','',1,i From n");
             Old = News.Article(Site, 2, "国际旧闻", "旧<caption>旧文", age: 30, hits: 99);
+            Site.Sql("Update Article Set SortTop=1 Where Articleid=?", Old);
             First = News.Article(Site, 2, "国际甲", "第一页<caption>甲文正文<page>第二页<caption>甲文续", "国际");
             Second = News.Article(Site, 2, "国际乙", "乙<caption>乙文", "国际");
             Vip = News.Article(Site, 2, "国际丙", "丙<caption>丙文", flags: "0,0,0,0,1");
@@ -79,6 +80,10 @@ public class NewsPagesTests : IClassFixture<NewsPagesTests.Data>
         Assert.Equal(2, Regex.Matches(News.Part(page, "id=\"NewsList\"", "id=\"lnkFirst\""), "shownews.aspx").Count);
         Assert.Contains(">国内1<", page);
         Assert.Contains("id=\"lnkPrev\" href=\"newslist.aspx?cid=1&amp;page=1\"", page);
+
+        // a pinned (SortTop) article leads its class's list
+        page = b.Get("newslist.aspx?cid=2");
+        Assert.True(page.IndexOf("国际旧闻") < page.IndexOf("国际乙"));
 
         // a class with no children: the trail passes through its parent, the sidebar is the parent's level
         page = b.Get("newslist.aspx?cid=3");

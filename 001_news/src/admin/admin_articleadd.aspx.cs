@@ -49,7 +49,6 @@ namespace news.admin
         protected System.Web.UI.WebControls.RequiredFieldValidator PageContentvalidator;
         protected System.Web.UI.WebControls.RegularExpressionValidator NkeyValidator;
         protected System.Web.UI.HtmlControls.HtmlForm ArticleForm;
-        protected System.Web.UI.WebControls.RequiredFieldValidator SummaryValidator;
         protected System.Web.UI.WebControls.CheckBox VipNewsChk;
         protected System.Web.UI.WebControls.RequiredFieldValidator PageTxtvalidator;
         int depth = 0;

@@ -106,7 +106,7 @@ namespace news.admin
 					ClassChk.Checked = Convert.ToBoolean(dr.GetValue(5));
 					MemberChk.Checked = Convert.ToBoolean(dr.GetValue(6));
 					LinkChk.Checked = Convert.ToBoolean(dr.GetValue(7));
-					MaintainChk.Checked = Convert.ToBoolean(dr.GetValue(9));
+					MaintainChk.Checked = Convert.ToBoolean(dr.GetValue(8));
 				}
 				myconn.Close();
 				// to the system manager

@@ -173,7 +173,7 @@ namespace news.admin
 			cmd.ExecuteNonQuery();
 
 			myconn.Close();
-			Response.Redirect("admin_Logs.aspx");
+			Response.Redirect("admin_logs.aspx");
 		}
 	}
 }

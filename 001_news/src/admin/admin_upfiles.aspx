@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="news.admin.admin_upfiles" %>
+<html>
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8">
+<title>上传文件</title>
+</head>
+<body>
+<p>上传文件</p>
+</body>
+</html>

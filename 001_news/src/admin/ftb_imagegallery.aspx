@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="news.admin.ftb_imagegallery" %>
+<html>
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8">
+<title>图片库</title>
+</head>
+<body>
+<p>图片库</p>
+</body>
+</html>
