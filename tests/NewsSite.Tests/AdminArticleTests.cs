@@ -54,13 +54,13 @@ public class AdminArticleTests : IClassFixture<Site>
         int a = NewClass("旧栏"), c = NewClass("新栏");
         int move = NewArticle("Article", a, "要转移的"), del = NewArticle("Article", a, "要删除的"), keep = NewArticle("Article", a, "留下的");
         b.Get("/admin/admin_article.aspx?cid=" + a);
-        b.Submit("ChangeClassBtn", (AdminPages.Field(b.Html, "要转移的", "ArticleChk"), "on"));   // no target class: nothing moves
+        b.Submit("ChangeClassBtn", (Browser.InRow(b.Html, "要转移的", "ArticleChk"), "on"));   // no target class: nothing moves
         Assert.Equal(a, Convert.ToInt32(site.Sql("Select Classid From Article Where Articleid=?", move)));
         b.Get("admin_article.aspx?cid=" + a);
-        b.Submit("ChangeClassBtn", (AdminPages.Field(b.Html, "要转移的", "ArticleChk"), "on"), ("aClassddl", c.ToString()));
+        b.Submit("ChangeClassBtn", (Browser.InRow(b.Html, "要转移的", "ArticleChk"), "on"), ("aClassddl", c.ToString()));
         Assert.Equal(c, Convert.ToInt32(site.Sql("Select Classid From Article Where Articleid=?", move)));
         b.Get("admin_article.aspx?cid=" + a);
-        b.Submit("DeleteBtn", (AdminPages.Field(b.Html, "要删除的", "ArticleChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "要删除的", "ArticleChk"), "on"));
         Assert.Equal(0L, site.Sql("Select Count(*) From Article Where Articleid=?", del));
         Assert.Equal(1L, site.Sql("Select Count(*) From Article Where Articleid=?", keep));
         Assert.Equal(1L, site.Sql("Select Count(*) From Logs Where LogContent='删除新闻'"));
@@ -88,16 +88,16 @@ public class AdminArticleTests : IClassFixture<Site>
         NewArticle("Article_nc", a, "投稿一");
         int moved = NewArticle("Article_nc", a, "投稿二"), gone = NewArticle("Article_nc", a, "投稿三");
         b.Get("/admin/admin_articlechk.aspx");
-        b.Submit("ChkBtn", (AdminPages.Field(b.Html, "投稿一", "ArticleChk"), "on"));
+        b.Submit("ChkBtn", (Browser.InRow(b.Html, "投稿一", "ArticleChk"), "on"));
         Assert.Equal(0L, site.Sql("Select Count(*) From Article_nc Where Title='投稿一'"));
         Assert.Equal("admin ", site.Sql("Select CheckUserName From Article Where Title='投稿一' And Classid=? And Content='页<caption>正文' And AddUserName='member'", a));
         b.Get(Regex.Match(b.Html, "admin_articleedit.aspx\\?id=" + moved + "'").Value.TrimEnd('\''));
         b.Submit("ArticleBtn", ("TitleTxt", "投稿二改"), ("AuthorTxt", "作者乙"));
         Assert.Equal("作者乙", site.Sql("Select Author From Article_nc Where Articleid=? And Title='投稿二改'", moved));
         b.Get("admin_articlechk.aspx");
-        b.Submit("ChangeClassBtn", (AdminPages.Field(b.Html, "投稿二", "ArticleChk"), "on"), ("aClassddl", c.ToString()));
+        b.Submit("ChangeClassBtn", (Browser.InRow(b.Html, "投稿二", "ArticleChk"), "on"), ("aClassddl", c.ToString()));
         Assert.Equal(c, Convert.ToInt32(site.Sql("Select Classid From Article_nc Where Articleid=?", moved)));
-        b.Submit("DeleteBtn", (AdminPages.Field(b.Html, "投稿三", "ArticleChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "投稿三", "ArticleChk"), "on"));
         Assert.Equal(0L, site.Sql("Select Count(*) From Article_nc Where Articleid=?", gone));
         Assert.Contains("投稿二", b.Html);
     }
@@ -115,8 +115,7 @@ public class AdminArticleTests : IClassFixture<Site>
     }
 }
 
-/// <summary>What the admin page tests share: classes and rows set up by SQL,
-/// and the posted name of a control in the list row that shows a text.</summary>
+/// <summary>What the admin page tests share: classes and rows set up by SQL.</summary>
 static class AdminPages
 {
     public static int Id(Site site, string sql, params object[] values) =>
@@ -125,8 +124,4 @@ static class AdminPages
     public static int Class(Site site, string name, int parent, int order, bool last = true, int depth = 0, int child = 0) =>
         Id(site, "Insert Into aClass (ClassName,Parentid,Orderid,Depth,Child,LastNode,CanAdd,ImgClass) Values (?,?,?,?,?,?,1,0)",
             name, parent, order, depth, child, last);
-
-    public static string Field(string html, string rowText, string id) =>
-        Regex.Match(Regex.Match(html, "<tr[^>]*>((?!</tr>).)*" + Regex.Escape(rowText) + ".*?</tr>", RegexOptions.Singleline).Value,
-            "([\\w$]+\\$" + id + ")\\b").Groups[1].Value;
 }

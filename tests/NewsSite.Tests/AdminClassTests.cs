@@ -15,7 +15,7 @@ public class AdminClassTests : IClassFixture<Site>
     void Click(string name, string button)
     {
         b.Get("/admin/admin_class.aspx");
-        b.Submit(AdminPages.Field(b.Html, ">" + name + "<", button));
+        b.Submit(Browser.InRow(b.Html, ">" + name + "<", button));
     }
 
     [Fact]

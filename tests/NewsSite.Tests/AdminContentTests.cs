@@ -8,10 +8,6 @@ public class AdminContentTests : IClassFixture<Site>
     readonly Site site;
     public AdminContentTests(Site site) { this.site = site; }
 
-    /// <summary>The name of the first posted control ending in <paramref name="id"/> in the grid row showing <paramref name="text"/>.</summary>
-    static string InRow(string html, string text, string id) =>
-        Regex.Match(Regex.Split(html, "<tr").First(r => r.Contains(text)), "(?:name=\"|__doPostBack\\((?:'|&#39;))([^\"'&]*" + id + ")[\"'&]").Groups[1].Value;
-
     [Fact]
     public void BulletinsAreAddedListedEditedAndDeletedAndShowOnTheBulletinPage()
     {
@@ -31,7 +27,7 @@ public class AdminContentTests : IClassFixture<Site>
         b.Submit("BulletinEditBtn", ("BulletinTitleTxt", "改过的公告"), ("BulletinBodyTxt", "改过的正文"));
         Assert.Equal("2099-12-31", site.Sql("Select date(EndDate) From aBulletin Where Bulletinid=?", id));
 
-        b.Submit("DeleteBtn", (InRow(b.Html, "旧公告", "BulletinChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "旧公告", "BulletinChk"), "on"));
         Assert.DoesNotContain("旧公告", b.Html);
         Assert.Equal(1L, site.Sql("Select Count(*) From aBulletin"));
         var page = new Browser(site).Get("bulletin.aspx?id=" + id);
@@ -64,7 +60,7 @@ public class AdminContentTests : IClassFixture<Site>
         Assert.Equal("2\n3\n0", site.Sql("Select VoteNum From aPoll Where Voteid=?", id));
         Assert.Contains("最喜欢哪个", new Browser(site).Get("pollview.aspx?id=" + id));
 
-        b.Submit("DeleteBtn", (InRow(b.Html, "第二个调查", "PollChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "第二个调查", "PollChk"), "on"));
         Assert.Equal(1L, site.Sql("Select Count(*) From aPoll"));
     }
 
@@ -79,7 +75,7 @@ public class AdminContentTests : IClassFixture<Site>
         Assert.Contains("申请站", b.Html);
         Assert.DoesNotContain("申请站", new Browser(site).Get("links.aspx"));
 
-        b.Submit("LinkChkBtn", (InRow(b.Html, "申请站", "LinkChk"), "on"));
+        b.Submit("LinkChkBtn", (Browser.InRow(b.Html, "申请站", "LinkChk"), "on"));
         Assert.Equal(1L, site.Sql("Select LinkPassed+0 From aLink Where LinkName='申请站'"));
         Assert.Contains("http://apply.example/", new Browser(site).Get("links.aspx"));
 
@@ -90,7 +86,7 @@ public class AdminContentTests : IClassFixture<Site>
         Assert.Equal("images/logo.gif", site.Sql("Select LinkLogo From aLink Where Linkid=?", id));
         Assert.Contains("src='../images/logo.gif'", b.Html);
 
-        b.Submit("DeleteBtn", (InRow(b.Html, "改名站", "LinkChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "改名站", "LinkChk"), "on"));
         Assert.Equal("申请站", site.Sql("Select Group_Concat(LinkName) From aLink"));
     }
 
@@ -114,7 +110,7 @@ public class AdminContentTests : IClassFixture<Site>
         b.Submit("KeyEditBtn", ("KeyNameTxt", "足球"), ("KeyAltTxt", "球"));
         Assert.Equal("足球|球", site.Sql("Select KeyName||'|'||KeyAlt From aKey Where Keyid=?", id));
 
-        b.Submit("DeleteBtn", (InRow(b.Html, "足球", "KeyChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "足球", "KeyChk"), "on"));
         Assert.Equal("新闻", site.Sql("Select Group_Concat(KeyName) From aKey"));
     }
 
@@ -135,7 +131,7 @@ public class AdminContentTests : IClassFixture<Site>
         b.Submit("TopicEditBtn", ("TopicTxt", "改过的专题"));
         Assert.Contains("改过的专题", b.Html);
 
-        b.Submit(InRow(b.Html, "改过的专题", "ctl00"));
+        b.Submit(Browser.InRow(b.Html, "改过的专题", "ctl00"));
         Assert.Equal("专题二", site.Sql("Select Group_Concat(Topic) From aTopic"));
         Assert.Equal(1L, site.Sql("Select Topicid Is Null From Article"));
     }

@@ -43,16 +43,16 @@ public class AdminMenuTests : IClassFixture<Site>
         Assert.True(page.IndexOf(Row(a)) < page.IndexOf("├<a href='" + Row(child)) && page.IndexOf(Row(child)) < page.IndexOf(Row(b1)));
 
         int before = Convert.ToInt32(site.Sql("Select Orderid From PopMenu Where Menuid=?", a));
-        b.Submit(AdminPeopleTests.Control(page, Row(a), "DownBtn"));
+        b.Submit(Browser.InRow(page, Row(a), "DownBtn"));
         Assert.Equal(before + 1, site.Sql("Select Orderid From PopMenu Where Menuid=?", a));
         Assert.Equal(before, site.Sql("Select Orderid From PopMenu Where Menuid=?", b1));
         Assert.True(visitor.Get(Public).IndexOf("乙菜单") < visitor.Html.IndexOf("甲菜单"));
 
         // the first popup item can't move up
-        b.Submit(AdminPeopleTests.Control(b.Html, Row(child), "UpBtn"));
+        b.Submit(Browser.InRow(b.Html, Row(child), "UpBtn"));
         Assert.Equal(1, site.Sql("Select Orderid From PopMenu Where Menuid=?", child));
 
-        b.Submit(AdminPeopleTests.Control(b.Html, Row(a), "DelBtn"));
+        b.Submit(Browser.InRow(b.Html, Row(a), "DelBtn"));
         Assert.Equal(0L, site.Sql("Select Count(*) From PopMenu Where Menuid In (?,?)", a, child));
         Assert.DoesNotContain("甲菜单", b.Html);
         Assert.DoesNotContain("甲菜单", visitor.Get(Public));

@@ -9,16 +9,9 @@ public class AdminPeopleTests : IClassFixture<Site>
     readonly Site site;
     public AdminPeopleTests(Site site) { this.site = site; }
 
-    /// <summary>The posted name of control id in the list row that shows text (a link button's target, a check box's name).</summary>
-    public static string Control(string html, string text, string id) =>
-        Regex.Matches(html, "<tr.*?</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains(text))
-            .Select(r => Regex.Match(r.Value, @"[\w$]+\$" + id + @"\b").Value).First();
-
     int NewMember(string name, int group = 0) =>
         Convert.ToInt32(site.Sql("Insert Into Member (MemberName,MemberPass,Groupid,Email,HideEmail,Question,Answer,Sex,Job,Edu) Values (?,?,?,?,0,'q','a',1,'','') Returning Memberid",
-            name, Md5("secret"), group, name + "@example.com"));
-
-    static string Md5(string s) => string.Concat(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(s)).Select(x => x.ToString("X2")));
+            name, Login.Hash("secret"), group, name + "@example.com"));
 
     [Fact]
     public void MemberListSearchesLocksMakesVipAndDeletesButNeverTheFirstAdministrator()
@@ -34,14 +27,14 @@ public class AdminPeopleTests : IClassFixture<Site>
         Assert.DoesNotContain("李四光", page);
 
         b.Get("admin_member.aspx");
-        Assert.Contains("已冻结", b.Submit(Control(b.Html, "张三丰", "LockBtn")));
+        Assert.Contains("已冻结", b.Submit(Browser.InRow(b.Html, "张三丰", "LockBtn")));
         Assert.Equal(true, site.Sql("Select MemberLock From Member Where Memberid=?", zhang));
-        b.Submit(Control(b.Html, "张三丰", "VipBtn"));
+        b.Submit(Browser.InRow(b.Html, "张三丰", "VipBtn"));
         Assert.Equal(true, site.Sql("Select Vip From Member Where Memberid=?", zhang));
-        b.Submit(Control(b.Html, "李四光", "DelBtn"));
+        b.Submit(Browser.InRow(b.Html, "李四光", "DelBtn"));
         Assert.Null(site.Sql("Select Memberid From Member Where Memberid=?", li));
         Assert.DoesNotContain("李四光", b.Html);
-        b.Submit(Control(b.Html, "admin_memberedit.aspx?id=1\"", "DelBtn"));
+        b.Submit(Browser.InRow(b.Html, "admin_memberedit.aspx?id=1\"", "DelBtn"));
         Assert.Equal("admin", site.Sql("Select MemberName From Member Where Memberid=1"));
         Assert.Equal(3L, site.Sql("Select Count(*) From Logs Where LogContent In ('冻结会员帐号','修改VIP会员','删除会员帐号')"));
     }
@@ -56,7 +49,7 @@ public class AdminPeopleTests : IClassFixture<Site>
         b.Submit("MemberAddBtn", form);
         Assert.EndsWith("admin_member.aspx", b.Url.AbsolutePath);
         Assert.Contains("王小五", b.Html);
-        Assert.Equal(Md5("pw123") + "|1|北京|教师|1", site.Sql("Select MemberPass||'|'||Groupid||'|'||City||'|'||Job||'|'||Sex From Member Where MemberName='王小五'"));
+        Assert.Equal(Login.Hash("pw123") + "|1|北京|教师|1", site.Sql("Select MemberPass||'|'||Groupid||'|'||City||'|'||Job||'|'||Sex From Member Where MemberName='王小五'"));
         Assert.Equal(2, site.Sql("Select MemberNum From Groups Where Groupid=1"));
 
         b.Get("admin_memberadd.aspx");
@@ -80,7 +73,7 @@ public class AdminPeopleTests : IClassFixture<Site>
         b.Get("admin_memberedit.aspx?id=" + id);
         b.Submit("EditBtn", ("MemberNameTxt", "赵七七"), ("GroupDrop", "0"), ("RealNameTxt", "赵真名"), ("SexRadl", "0"), ("MemberPassTxt", "newpw"), ("MemberPassOkTxt", "newpw"));
         Assert.EndsWith("admin_member.aspx", b.Url.AbsolutePath);
-        Assert.Equal("赵七七|0|赵真名|0|" + Md5("newpw"), site.Sql("Select MemberName||'|'||Groupid||'|'||RealName||'|'||Sex||'|'||MemberPass From Member Where Memberid=?", id));
+        Assert.Equal("赵七七|0|赵真名|0|" + Login.Hash("newpw"), site.Sql("Select MemberName||'|'||Groupid||'|'||RealName||'|'||Sex||'|'||MemberPass From Member Where Memberid=?", id));
         Assert.Equal(0, site.Sql("Select MemberNum From Groups Where Groupid=20"));
     }
 
@@ -117,10 +110,10 @@ public class AdminPeopleTests : IClassFixture<Site>
         var page = b.Get("admin_group.aspx");
         Assert.Contains("系统管理员", page);
         Assert.Contains("临时组", page);
-        b.Submit(Control(page, "临时组", "DelBtn"));
+        b.Submit(Browser.InRow(page, "临时组", "DelBtn"));
         Assert.Null(site.Sql("Select Groupid From Groups Where Groupid=30"));
         Assert.Equal(0, site.Sql("Select Groupid From Member Where Memberid=?", id));
-        b.Submit(Control(b.Html, "系统管理员", "DelBtn"));
+        b.Submit(Browser.InRow(b.Html, "系统管理员", "DelBtn"));
         Assert.Equal("系统管理员", site.Sql("Select GroupName From Groups Where Groupid=1"));
     }
 
@@ -140,7 +133,7 @@ public class AdminPeopleTests : IClassFixture<Site>
         Assert.Contains("改过的评论", b.Html);
         Assert.Equal("改过的评论", site.Sql("Select RemarkBody From Remark Where Remarkid=?", first));
 
-        b.Submit("DeleteBtn", (Control(b.Html, "第二条评论", "RemarkChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "第二条评论", "RemarkChk"), "on"));
         Assert.Equal("改过的评论", site.Sql("Select group_concat(RemarkBody) From Remark"));
     }
 
@@ -152,7 +145,7 @@ public class AdminPeopleTests : IClassFixture<Site>
         var b = Login.Admin(site);
         var page = b.Get("admin_message.aspx");
         Assert.Contains("内容一", page);
-        b.Submit("DeleteBtn", (Control(page, "留言二", "MessageChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(page, "留言二", "MessageChk"), "on"));
         Assert.Contains("留言一", b.Html);
         Assert.DoesNotContain("留言二", b.Html);
         Assert.Equal("留言一", site.Sql("Select group_concat(Title) From GuestBook"));
@@ -165,7 +158,7 @@ public class AdminPeopleTests : IClassFixture<Site>
         site.Sql("Insert Into Logs (MemberName,LogContent) Values ('admin','新的日志')");
         var b = Login.Admin(site);
         var page = b.Get("admin_logs.aspx");
-        b.Submit("DeleteBtn", (Control(page, "旧的日志", "LogChk"), "on"), (Control(page, "新的日志", "LogChk"), "on"));
+        b.Submit("DeleteBtn", (Browser.InRow(page, "旧的日志", "LogChk"), "on"), (Browser.InRow(page, "新的日志", "LogChk"), "on"));
         Assert.EndsWith("admin_logs.aspx", b.Url.AbsolutePath);
         Assert.Contains("删除管理日志", b.Html);
         Assert.Contains("新的日志", b.Html);

@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
+using System.Linq;
 
 /// <summary>Logs a browser in as a person does: on login.aspx, then for an administrator on
 /// admin/admin_login.aspx with the verification code read off its image.</summary>
@@ -34,6 +35,9 @@ public static class Login
         Admin(b, name, pass);
         return b;
     }
+
+    /// <summary>A password as TextFormat.InPassWord stores it.</summary>
+    public static string Hash(string pass) => string.Concat(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(pass)).Select(x => x.ToString("X2")));
 
     /// <summary>Reads the digits of a verification image with tesseract.</summary>
     public static string ReadCode(byte[] image)

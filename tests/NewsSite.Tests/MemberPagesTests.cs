@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
-using System.Text;
 using Xunit;
 
 public class MemberPagesTests : IClassFixture<Site>
@@ -10,15 +8,13 @@ public class MemberPagesTests : IClassFixture<Site>
     readonly Site site;
     public MemberPagesTests(Site site) { this.site = site; }
 
-    static string Md5(string s) => string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(s)).Select(x => x.ToString("X2")));
-
     CookieCollection Cookies(Browser b) => b.Cookies.GetCookies(new Uri(site.BaseUrl));
 
     // the answer Tom's is stored as memberreg stores it (TextFormat.InSingleLine)
     int AddMember(string name, string pass, bool hideEmail = false, bool locked = false)
     {
         site.Sql("Insert Into Member (MemberName,MemberPass,Email,HideEmail,Question,Answer,Sex,Job,Edu,MemberLock) Values (?,?,?,?,'宠物名字','Tom&#39;s',1,'','',?)",
-            name, Md5(pass), name + "@example.com", hideEmail, locked);
+            name, Login.Hash(pass), name + "@example.com", hideEmail, locked);
         return Convert.ToInt32(site.Sql("Select Memberid From Member Where MemberName=?", name));
     }
 
@@ -31,7 +27,7 @@ public class MemberPagesTests : IClassFixture<Site>
         var form = new[] { ("MemberNameTxt", "newbie"), ("MemberPassTxt", "pw1"), ("MemberPassOkTxt", "pw1"), ("EmailTxt", "newbie@example.com"),
             ("HideEmailChk", "on"), ("QuestionTxt", "最喜欢的颜色"), ("AnswerTxt", "蓝色"), ("CityTxt", "杭州") };
         b.Submit("RegBtn", form);
-        Assert.Equal(Md5("pw1"), site.Sql("Select MemberPass From Member Where MemberName='newbie' And Groupid=0 And HideEmail=1 And Answer='蓝色' And City='杭州'"));
+        Assert.Equal(Login.Hash("pw1"), site.Sql("Select MemberPass From Member Where MemberName='newbie' And Groupid=0 And HideEmail=1 And Answer='蓝色' And City='杭州'"));
         Assert.Contains("欢迎您，newbie！", b.Get("login.aspx"));
 
         var other = new Browser(site);
@@ -50,7 +46,7 @@ public class MemberPagesTests : IClassFixture<Site>
         var page = b.Submit("LoginBtn", ("MemberNameTxt", "keeper"), ("MemberPassTxt", "pw"), ("KeepLoginDrop", "2"));
         Assert.Contains("欢迎您，keeper！", page);
         Assert.DoesNotContain("admin/admin_login.aspx", page);
-        Assert.Equal(Md5("pw"), Cookies(b)["MemberPass"].Value);
+        Assert.Equal(Login.Hash("pw"), Cookies(b)["MemberPass"].Value);
         Assert.InRange(Cookies(b)["MemberName"].Expires, DateTime.Now.AddDays(6.9), DateTime.Now.AddDays(7.1));
         Assert.Equal(1, Convert.ToInt32(site.Sql("Select LogTimes From Member Where MemberName='keeper'")));
 
@@ -80,7 +76,7 @@ public class MemberPagesTests : IClassFixture<Site>
         Assert.Contains("问题回答错误", b.Submit("NewPassBtn", ("AnswerTxt", "Tim")));
         Assert.Contains("NewPassTxt", b.Submit("NewPassBtn", ("AnswerTxt", "Tom's")));
         b.Submit("NewPassBtn", ("NewPassTxt", "new"));
-        Assert.Equal(Md5("new"), site.Sql("Select MemberPass From Member Where MemberName='forgetful'"));
+        Assert.Equal(Login.Hash("new"), site.Sql("Select MemberPass From Member Where MemberName='forgetful'"));
         Assert.Contains("欢迎您，forgetful！", Login.Member(new Browser(site), "forgetful", "new"));
     }
 
@@ -94,7 +90,7 @@ public class MemberPagesTests : IClassFixture<Site>
         Assert.Contains("邮箱已被别人使用", b.Submit("EditBtn", ("EmailTxt", "admin@localhost")));
         b.Get("membermodify.aspx");
         b.Submit("EditBtn", ("MemberPassTxt", "pw2"), ("MemberPassOkTxt", "pw2"), ("CityTxt", "苏州"), ("SexRadl", "0"));
-        Assert.Equal(Md5("pw2"), site.Sql("Select MemberPass From Member Where MemberName='editor' And City='苏州' And Sex=0 And Email='editor@example.com'"));
+        Assert.Equal(Login.Hash("pw2"), site.Sql("Select MemberPass From Member Where MemberName='editor' And City='苏州' And Sex=0 And Email='editor@example.com'"));
         Assert.Contains("欢迎您，editor！", b.Get("login.aspx"));
     }
 

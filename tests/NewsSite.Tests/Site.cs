@@ -142,6 +142,11 @@ public sealed class Browser
         return Read(http.PostAsync(action, new FormUrlEncodedContent(fields)).Result);
     }
 
+    /// <summary>The posted name of control id in the list row that shows text (a check box's name, a link button's target).</summary>
+    public static string InRow(string html, string text, string id) =>
+        Regex.Matches(html, "<tr.*?</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains(text))
+            .Select(r => Regex.Match(r.Value, @"[\w$]+\$" + id + @"\b").Value).First();
+
     static string Attr(string tag, string name)
     {
         var m = Regex.Match(tag, "\\s" + name + "\\s*=\\s*(\"([^\"]*)\"|'([^']*)'|([^\\s>]+))", RegexOptions.IgnoreCase);
