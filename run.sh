@@ -10,7 +10,7 @@ run=$(mktemp -d)
 cat > "$run/nginx.conf" <<CONF
 user root; daemon off; pid $run/nginx.pid; error_log $run/error.log;
 events {}
-http { access_log off; client_body_temp_path $run; fastcgi_temp_path $run;
+http { access_log off; charset utf-8; client_body_temp_path $run; fastcgi_temp_path $run;
   server { listen 127.0.0.1:$port; root $site;
     location ~ ^/(bin|obj|App_Data)/ { return 404; }
     location / { index index.aspx; fastcgi_pass unix:$run/fcgi.sock; include /etc/nginx/fastcgi_params;

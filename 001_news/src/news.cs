@@ -533,6 +533,7 @@ namespace news
                             this.LinkUrlTxt.Text = this.dr.GetValue(2).ToString();
                             this.LinkRemarkTxt.Text = this.TxtFormat.OutString(this.dr.GetValue(3).ToString());
                             this.LinkLogoTxt.Text = this.dr.GetValue(4).ToString();
+                            this.LinkIndexChk.Checked = Convert.ToBoolean(this.dr.GetValue(6));
                             this.myconn.Close();
                         }
                         else

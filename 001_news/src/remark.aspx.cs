@@ -217,6 +217,9 @@ namespace news
 				cmd.Parameters.AddWithValue("@IP", Request.ServerVariables["REMOTE_ADDR"] ?? "");
 				myconn.Open();
 				cmd.ExecuteNonQuery();
+				cmd = new OleDbCommand("Update Article Set RemarkNum=RemarkNum+1 Where Articleid=?",myconn);
+				cmd.Parameters.AddWithValue("@Articleid", Convert.ToInt32(Request.Form["id"]));
+				cmd.ExecuteNonQuery();
 				myconn.Close();
 			}
 			Response.Redirect("remark.aspx?id=" + Request.Form["id"]);

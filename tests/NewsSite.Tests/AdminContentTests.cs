@@ -84,6 +84,7 @@ public class AdminContentTests : IClassFixture<Site>
         Assert.Contains("value=\"http://admin.example/\"", b.Html);
         b.Submit("LinkEditBtn", ("LinkNameTxt", "改名站"), ("LinkLogoTxt", "images/logo.gif"));
         Assert.Equal("images/logo.gif", site.Sql("Select LinkLogo From aLink Where Linkid=?", id));
+        Assert.Equal(1L, site.Sql("Select LinkIndex+0 From aLink Where Linkid=?", id));
         Assert.Contains("src='../images/logo.gif'", b.Html);
 
         b.Submit("DeleteBtn", (Browser.InRow(b.Html, "改名站", "LinkChk"), "on"));

@@ -41,6 +41,7 @@ public class AdminSiteTests : IClassFixture<Site>
         Assert.Contains("系统维护：<FONT color='red'>×", home);
         var page = b.Get("admin_maintain.aspx");
         Assert.Contains("没有管理此页面的权限。", page);
+        Assert.Contains("charset=utf-8", b.ContentType);
         Assert.DoesNotContain("数据库大小", page);
         Assert.Contains("没有管理此页面的权限。", b.Get("admin_upfiles.aspx"));
     }

@@ -83,6 +83,7 @@ public sealed class Browser
     public readonly CookieContainer Cookies = new CookieContainer();
     readonly HttpClient http;
     public string Html = "";
+    public string ContentType;
     public Uri Url;
 
     public Browser(Site site)
@@ -157,6 +158,7 @@ public sealed class Browser
     {
         Url = response.RequestMessage.RequestUri;
         Html = response.Content.ReadAsStringAsync().Result;
+        ContentType = response.Content.Headers.ContentType?.ToString();
         if (response.StatusCode != HttpStatusCode.OK) throw new Exception((int)response.StatusCode + " at " + Url + "\n" + Html);
         return Html;
     }

@@ -112,6 +112,7 @@ namespace news.admin
 					LinkUrlTxt.Text=dr.GetValue(2).ToString();
 					LinkRemarkTxt.Text=TxtFormat.OutString(dr.GetValue(3).ToString());
 					LinkLogoTxt.Text=dr.GetValue(4).ToString();
+					LinkIndexChk.Checked=Convert.ToBoolean(dr.GetValue(6));
 				}
 				myconn.Close();
 			}
