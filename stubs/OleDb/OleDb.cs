@@ -21,8 +21,13 @@ namespace System.Data.OleDb
 		public OleDbConnection(string connectionString)
 		{
 			// Jet opens an existing database file only
-			string file=Regex.Match(connectionString,@"Data Source\s*=\s*([^;]*)",RegexOptions.IgnoreCase).Groups[1].Value.Trim();
-			Sqlite=new SqliteConnection("Data Source="+file+";FailIfMissing=True");
+			Sqlite=new SqliteConnection("Data Source="+DataSource(connectionString)+";FailIfMissing=True");
+		}
+
+		// the file named by "Data Source=" in a Jet connection string
+		internal static string DataSource(string connectionString)
+		{
+			return Regex.Match(connectionString,@"Data Source\s*=\s*([^;]*)",RegexOptions.IgnoreCase).Groups[1].Value.Trim();
 		}
 
 		public void Open() { Sqlite.Open(); }

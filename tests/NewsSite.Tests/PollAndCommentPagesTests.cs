@@ -75,7 +75,7 @@ public class PollAndCommentPagesTests : IClassFixture<Site>
 
     int Article()
     {
-        int id = Convert.ToInt32(site.Sql("Insert Into Article (Classid,Title,Content,ReMark,HighLight) Values (1,'油价下调','正文',1,0); Select last_insert_rowid()"));
+        int id = News.Article(site, 1, "油价下调", "正文");
         site.Sql("Insert Into Remark (Articleid,MemberName,RemarkBody,Face,IP) Values (?,'amy','第一条评论','微笑','1.1.1.1'),(?,'ben','第二条评论','惊讶','1.1.1.2')", id, id);
         return id;
     }
@@ -95,7 +95,7 @@ public class PollAndCommentPagesTests : IClassFixture<Site>
         Assert.Contains("第3楼 carl [生气]", b.Html);
         Assert.Equal("降得好", site.Sql("Select RemarkBody From Remark Where Articleid=? And MemberName='carl'", id));
         b.Post("remark.aspx", ("id", id.ToString()), ("body", "再说一句"), ("face", "微笑"));
-        site.Sql("Insert Into aClass (Classid,ClassName,Parentid,Orderid,Depth) Values (1,'财经',0,1,0)");
+        News.Class(site, 1, "财经", 0, 1, 0, true);
         Assert.Contains("评论：2", b.Get("hot.aspx"));
     }
 
