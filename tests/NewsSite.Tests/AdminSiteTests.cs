@@ -55,6 +55,22 @@ public class AdminSiteTests : IClassFixture<Site>
     }
 
     [Fact]
+    public void AnAdministratorUploadsAnImageThatTheGalleryListsAndTheSiteServes()
+    {
+        var images = Path.Combine(site.Root, "images");
+        var gif = File.ReadAllBytes(Path.Combine(images, "logo.gif"));
+        int count = Directory.GetFiles(images).Length;
+        var b = Login.Admin(site);
+        Assert.Contains("images/logo.gif", b.Get("admin_upfiles.aspx"));
+        b.Submit("ImageGallery$UploadBtn");
+        Assert.Equal(count, Directory.GetFiles(images).Length);
+        b.Submit("ImageGallery$UploadBtn", ("upload.gif", gif));
+        Assert.Contains("images/upload.gif", b.Html);
+        Assert.Equal(gif, File.ReadAllBytes(Path.Combine(images, "upload.gif")));
+        Assert.Equal(gif, b.Bytes("/images/upload.gif"));
+    }
+
+    [Fact]
     public void AnAdministratorChangesTheSettingsTheAdsAndTheAboutText()
     {
         var b = Login.Admin(site);

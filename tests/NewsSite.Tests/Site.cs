@@ -102,7 +102,10 @@ public sealed class Browser
 
     /// <summary>Posts the page's form back with what a browser sends: every field as shown, the given
     /// ones changed, and the clicked button (or, for a link button or list, __EVENTTARGET).</summary>
-    public string Submit(string button, params (string name, string value)[] changes)
+    public string Submit(string button, params (string name, string value)[] changes) => Submit(button, null, changes);
+
+    /// <summary>Submit, with file (its name and bytes) chosen in a multipart form's file box.</summary>
+    public string Submit(string button, (string name, byte[] data)? file, params (string name, string value)[] changes)
     {
         var form = Regex.Match(Html, "<form[^>]*>", RegexOptions.IgnoreCase).Value;
         var fields = new List<KeyValuePair<string, string>>();
@@ -140,7 +143,16 @@ public sealed class Browser
         }
         else fields.Add(new KeyValuePair<string, string>(button, Attr(clicked, "value") ?? ""));
         var action = new Uri(Url, WebUtility.HtmlDecode(Attr(form, "action") ?? Url.ToString()));
-        return Read(http.PostAsync(action, new FormUrlEncodedContent(fields)).Result);
+        HttpContent content = new FormUrlEncodedContent(fields);
+        if (Regex.IsMatch(form, "multipart/form-data", RegexOptions.IgnoreCase))
+        {
+            var multipart = new MultipartFormDataContent();
+            foreach (var f in fields) multipart.Add(new StringContent(f.Value), f.Key);
+            var box = Regex.Match(Html, "<input[^>]*type=\"file\"[^>]*>", RegexOptions.IgnoreCase).Value;
+            if (file != null) multipart.Add(new ByteArrayContent(file.Value.data), Attr(box, "name"), file.Value.name);
+            content = multipart;
+        }
+        return Read(http.PostAsync(action, content).Result);
     }
 
     /// <summary>The posted name of control id in the list row that shows text (a check box's name, a link button's target).</summary>

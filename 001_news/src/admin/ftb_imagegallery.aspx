@@ -5,6 +5,9 @@
 <title>图片库</title>
 </head>
 <body>
+<form id="ImageGalleryForm" method="post" runat="server" enctype="multipart/form-data">
 <p>图片库</p>
+<FTB:ImageGallery id="ImageGallery" runat="server" />
+</form>
 </body>
 </html>
