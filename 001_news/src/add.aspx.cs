@@ -84,22 +84,20 @@ namespace news
 				strconn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Server.MapPath(ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn = new OleDbConnection(strconn);
 
-				if(!Page.IsPostBack)
+				strsql = "Select * From Member Where MemberName='" + TxtFormat.InSingleLine(Request.Cookies["MemberName"].Value) + "' And MemberPass='" + TxtFormat.InSingleLine(Request.Cookies["MemberPass"].Value) + "'";
+				cmd = new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr = cmd.ExecuteReader();
+				if(dr.Read())
 				{
-					strsql = "Select * From Member Where MemberName='" + TxtFormat.InSingleLine(Request.Cookies["MemberName"].Value) + "' And MemberPass='" + TxtFormat.InSingleLine(Request.Cookies["MemberPass"].Value) + "'";
-					cmd = new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr = cmd.ExecuteReader();
-					if(dr.Read())
-					{
-						myconn.Close();
+					myconn.Close();
+					if(!Page.IsPostBack)
 						DataLoad();
-					}
-					else
-					{
-						myconn.Close();
-						Response.Redirect("index.aspx");
-					}
+				}
+				else
+				{
+					myconn.Close();
+					Response.Redirect("index.aspx");
 				}
 			}
 			else
@@ -328,7 +326,7 @@ namespace news
 
 					for(i=0; i<Pageddl.Items.Count; i++)
 					{
-						if(i == 0 && Pageddl.SelectedIndex != 0)
+						if((i == 0 && Pageddl.SelectedIndex != 0) || (i == 1 && Pageddl.SelectedIndex == 0))
 						{
 							Content = temp.GetValue(i).ToString();
 						}

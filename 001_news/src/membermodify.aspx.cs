@@ -322,7 +322,8 @@ namespace news
 				}
 				QuestionTxt.Text=TxtFormat.InSingleLine(QuestionTxt.Text);
 				AnswerTxt.Text=TxtFormat.InSingleLine(AnswerTxt.Text);
-				TimeSpan ts=System.DateTime.Now-Convert.ToDateTime(BirthdayTxt.Text);
+				DateTime Birthday;
+				TimeSpan ts=DateTime.TryParse(BirthdayTxt.Text,out Birthday) ? System.DateTime.Now-Birthday : TimeSpan.Zero;
 				if (ts.Days>0)
 				{
 					strBirthday=BirthdayTxt.Text;

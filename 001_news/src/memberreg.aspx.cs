@@ -242,7 +242,8 @@ namespace news
 			}
 			QuestionTxt.Text=TextFormat.InSingleLine(QuestionTxt.Text);
 			AnswerTxt.Text=TextFormat.InSingleLine(AnswerTxt.Text);
-			TimeSpan ts=System.DateTime.Now-System.Convert.ToDateTime(BirthdayTxt.Text);
+			DateTime Birthday;
+			TimeSpan ts=DateTime.TryParse(BirthdayTxt.Text,out Birthday) ? System.DateTime.Now-Birthday : TimeSpan.Zero;
 			if(ts.Days>0)
 			{
 				BirthdayStr=System.Convert.ToDateTime(BirthdayTxt.Text);

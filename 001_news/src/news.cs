@@ -387,23 +387,20 @@ namespace news
                 this.BasicInfo();
                 this.strconn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + base.Server.MapPath(ConfigurationSettings.AppSettings["ConnectionString"]);
                 this.myconn = new OleDbConnection(this.strconn);
-                if (!this.Page.IsPostBack)
+                this.strsql = "Select * From Member Where MemberName=? And MemberPass=?";
+                this.cmd = new OleDbCommand(this.strsql, this.myconn);
+                this.cmd.Parameters.Add(new OleDbParameter("@MemberName", this.TxtFormat.InSingleLine(base.Request.Cookies["MemberName"].Value)));
+                this.cmd.Parameters.Add(new OleDbParameter("@MemberPass", this.TxtFormat.InSingleLine(base.Request.Cookies["MemberPass"].Value)));
+                this.myconn.Open();
+                this.dr = this.cmd.ExecuteReader();
+                if (this.dr.Read())
                 {
-                    this.strsql = "Select * From Member Where MemberName=? And MemberPass=?";
-                    this.cmd = new OleDbCommand(this.strsql, this.myconn);
-                    this.cmd.Parameters.Add(new OleDbParameter("@MemberName", this.TxtFormat.InSingleLine(base.Request.Cookies["MemberName"].Value)));
-                    this.cmd.Parameters.Add(new OleDbParameter("@MemberPass", this.TxtFormat.InSingleLine(base.Request.Cookies["MemberPass"].Value)));
-                    this.myconn.Open();
-                    this.dr = this.cmd.ExecuteReader();
-                    if (this.dr.Read())
-                    {
-                        this.myconn.Close();
-                    }
-                    else
-                    {
-                        this.myconn.Close();
-                        base.Response.Redirect("index.aspx");
-                    }
+                    this.myconn.Close();
+                }
+                else
+                {
+                    this.myconn.Close();
+                    base.Response.Redirect("index.aspx");
                 }
             }
             else
@@ -529,35 +526,46 @@ namespace news
                     {
                         if ((this.dr.GetString(5) == strA) || (num2 == 1))
                         {
-                            this.LinkNameTxt.Text = this.TxtFormat.OutString(this.dr.GetValue(1).ToString());
-                            this.LinkUrlTxt.Text = this.dr.GetValue(2).ToString();
-                            this.LinkRemarkTxt.Text = this.TxtFormat.OutString(this.dr.GetValue(3).ToString());
-                            this.LinkLogoTxt.Text = this.dr.GetValue(4).ToString();
-                            this.LinkIndexChk.Checked = Convert.ToBoolean(this.dr.GetValue(6));
+                            if (!this.Page.IsPostBack)
+                            {
+                                this.LinkNameTxt.Text = this.TxtFormat.OutString(this.dr.GetValue(1).ToString());
+                                this.LinkUrlTxt.Text = this.dr.GetValue(2).ToString();
+                                this.LinkRemarkTxt.Text = this.TxtFormat.OutString(this.dr.GetValue(3).ToString());
+                                this.LinkLogoTxt.Text = this.dr.GetValue(4).ToString();
+                                this.LinkIndexChk.Checked = Convert.ToBoolean(this.dr.GetValue(6));
+                            }
                             this.myconn.Close();
                         }
                         else
                         {
                             this.myconn.Close();
                             base.Response.Write("<script>alert('无权修改此站点。');location.href='index.aspx'</script>");
+                            if (this.Page.IsPostBack)
+                                base.Response.End();
                         }
                     }
                     else
                     {
                         this.myconn.Close();
                         base.Response.Write("<script>alert('错误的路径信息。');location.href='index.aspx'</script>");
+                        if (this.Page.IsPostBack)
+                            base.Response.End();
                     }
                 }
                 else
                 {
                     this.myconn.Close();
                     base.Response.Write("<script>alert('错误的路径信息。');location.href='index.aspx'</script>");
+                    if (this.Page.IsPostBack)
+                        base.Response.End();
                 }
             }
             else
             {
                 this.myconn.Close();
                 base.Response.Write("<script>alert('无权修改此站点。');location.href='index.aspx'</script>");
+                if (this.Page.IsPostBack)
+                    base.Response.End();
             }
         }
 
@@ -603,10 +611,7 @@ namespace news
                 this.BasicInfo();
                 this.strconn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + base.Server.MapPath(ConfigurationSettings.AppSettings["ConnectionString"]);
                 this.myconn = new OleDbConnection(this.strconn);
-                if (!this.Page.IsPostBack)
-                {
-                    this.DataLoad();
-                }
+                this.DataLoad();
             }
             else
             {

@@ -204,22 +204,29 @@ namespace news
 
 		private void DataWrite()
 		{
-			if(Request.Cookies["MemberName"] != null)
+			if(Request.Cookies["MemberName"] != null && Request.Cookies["MemberPass"] != null)
 			{
-				strsql = "Insert Into Remark (Articleid,MemberName,RemarkBody,Face,IP) Values";
-				strsql = strsql + "(?,?,?";
-				strsql = strsql + ",?,?)";			
-				cmd = new OleDbCommand(strsql,myconn);
-				cmd.Parameters.AddWithValue("@Articleid", Convert.ToInt32(Request.Form["id"]));
-				cmd.Parameters.AddWithValue("@MemberName", TxtFormat.InSingleLine(Request.Cookies["MemberName"].Value) ?? "");
-				cmd.Parameters.AddWithValue("@RemarkBody", TxtFormat.InSingleLine(Request.Form["body"]) ?? "");
-				cmd.Parameters.AddWithValue("@Face", Request.Form["face"] ?? "");
-				cmd.Parameters.AddWithValue("@IP", Request.ServerVariables["REMOTE_ADDR"] ?? "");
+				cmd = new OleDbCommand("Select Memberid From Member Where MemberName=? And MemberPass=?",myconn);
+				cmd.Parameters.AddWithValue("@MemberName", TxtFormat.InSingleLine(Request.Cookies["MemberName"].Value));
+				cmd.Parameters.AddWithValue("@MemberPass", TxtFormat.InSingleLine(Request.Cookies["MemberPass"].Value));
 				myconn.Open();
-				cmd.ExecuteNonQuery();
-				cmd = new OleDbCommand("Update Article Set RemarkNum=RemarkNum+1 Where Articleid=?",myconn);
-				cmd.Parameters.AddWithValue("@Articleid", Convert.ToInt32(Request.Form["id"]));
-				cmd.ExecuteNonQuery();
+				dr = cmd.ExecuteReader();
+				if(dr.Read())
+				{
+					strsql = "Insert Into Remark (Articleid,MemberName,RemarkBody,Face,IP) Values";
+					strsql = strsql + "(?,?,?";
+					strsql = strsql + ",?,?)";			
+					cmd = new OleDbCommand(strsql,myconn);
+					cmd.Parameters.AddWithValue("@Articleid", Convert.ToInt32(Request.Form["id"]));
+					cmd.Parameters.AddWithValue("@MemberName", TxtFormat.InSingleLine(Request.Cookies["MemberName"].Value) ?? "");
+					cmd.Parameters.AddWithValue("@RemarkBody", TxtFormat.InSingleLine(Request.Form["body"]) ?? "");
+					cmd.Parameters.AddWithValue("@Face", Request.Form["face"] ?? "");
+					cmd.Parameters.AddWithValue("@IP", Request.ServerVariables["REMOTE_ADDR"] ?? "");
+					cmd.ExecuteNonQuery();
+					cmd = new OleDbCommand("Update Article Set RemarkNum=RemarkNum+1 Where Articleid=?",myconn);
+					cmd.Parameters.AddWithValue("@Articleid", Convert.ToInt32(Request.Form["id"]));
+					cmd.ExecuteNonQuery();
+				}
 				myconn.Close();
 			}
 			Response.Redirect("remark.aspx?id=" + Request.Form["id"]);

@@ -138,11 +138,12 @@ namespace news
                     bool isvip=true;
                     if(vipview)//如果有VIP会员限制
                     {
-                        if(Request.Cookies["MemberName"]!=null)//如果是登录的情况下，查询是否为VIP会员
+                        if(Request.Cookies["MemberName"]!=null && Request.Cookies["MemberPass"]!=null)//如果是登录的情况下，查询是否为VIP会员
                         {
-                            strsql="Select Memberid From Member Where MemberName=? And Vip=true";
+                            strsql="Select Memberid From Member Where MemberName=? And MemberPass=? And Vip=true";
                             cmd=new OleDbCommand(strsql,myconn);
                             cmd.Parameters.Add(new OleDbParameter("@MemberName",Request.Cookies["MemberName"].Value ?? ""));
+                            cmd.Parameters.Add(new OleDbParameter("@MemberPass",Request.Cookies["MemberPass"].Value ?? ""));
                             dr=cmd.ExecuteReader();
                             if(dr.Read())
                             {

@@ -31,6 +31,16 @@ public class AdminArticleTests : IClassFixture<Site>
         Assert.Equal("上<caption>第一页正文<page>下<caption>第二页正文", site.Sql("Select Content From Article Where Title='两页新闻' And Classid=?", cid));
         Assert.Equal("两页的摘要", site.Sql("Select Summary From Article Where Title='两页新闻'"));
         Assert.Equal(0L, site.Sql("Select Count(*) From Article_temp"));
+
+        // the first of three pages deleted: the other two stay, once each
+        b.Get("/admin/admin_articleadd.aspx");
+        b.Submit("PageAdd", ("aClassddl", cid.ToString()), ("TitleTxt", "删页新闻"), ("SummaryTxt", "摘要"), ("PageTxt", "甲"), ("PageContent", "甲文"));
+        b.Submit("PageAdd", ("PageTxt", "乙"), ("PageContent", "乙文"));
+        b.Submit("Pageddl", ("Pageddl", "第1页"), ("PageTxt", "丙"), ("PageContent", "丙文"));
+        b.Submit("PageDel");
+        Assert.Equal("乙<caption>乙文<page>丙<caption>丙文", site.Sql("Select Content From Article_temp"));
+        b.Submit("ArticleAddBtn");
+        Assert.Equal("乙<caption>乙文<page>丙<caption>丙文", site.Sql("Select Content From Article Where Title='删页新闻'"));
     }
 
     [Fact]
@@ -103,6 +113,27 @@ public class AdminArticleTests : IClassFixture<Site>
     }
 
     [Fact]
+    public void AnAdministratorWhoseGroupLosesTheArticleRightWhileAPageIsOpenChangesNoArticleOrComment()
+    {
+        int a = NewClass("收权");
+        int id = NewArticle("Article", a, "留下的新闻");
+        int remark = AdminPages.Id(site, "Insert Into Remark (Articleid,MemberName,RemarkBody,Face,IP) Values (?,'amy','留下的评论','1','1.1.1.1')", id);
+        var staff = AdminPages.Staff(site, out int group);
+        void Lose(string page) { site.Sql("Update Groups Set Article=1 Where Groupid=?", group); staff.Get(page); site.Sql("Update Groups Set Article=0 Where Groupid=?", group); }
+
+        Lose("/admin/admin_article.aspx?cid=" + a);
+        Assert.Contains("没有管理此页面的权限", staff.Submit("DeleteBtn", (Browser.InRow(staff.Html, "留下的新闻", "ArticleChk"), "on")));
+        Lose("/admin/admin_articleadd.aspx");
+        staff.Submit("ArticleAddBtn", ("aClassddl", a.ToString()), ("TitleTxt", "无权添加"), ("PageTxt", "页"), ("PageContent", "文"), ("SummaryTxt", "摘要"));
+        Lose("/admin/admin_remark.aspx");
+        staff.Submit("DeleteBtn", (Browser.InRow(staff.Html, "留下的评论", "RemarkChk"), "on"));
+        Lose("/admin/admin_remarkedit.aspx?id=" + remark);
+        staff.Submit("RemarkEditBtn", ("RemarkBodyTxt", "改过的评论"));
+        Assert.Equal(1L, site.Sql("Select Count(*) From Article Where Classid=?", a));
+        Assert.Equal("留下的评论", site.Sql("Select RemarkBody From Remark Where Remarkid=?", remark));
+    }
+
+    [Fact]
     public void MovesAllArticlesOfOneClassIntoAnother()
     {
         int a = NewClass("搬出"), c = NewClass("搬入");
@@ -124,4 +155,13 @@ static class AdminPages
     public static int Class(Site site, string name, int parent, int order, bool last = true, int depth = 0, int child = 0) =>
         Id(site, "Insert Into aClass (ClassName,Parentid,Orderid,Depth,Child,LastNode,CanAdd,ImgClass) Values (?,?,?,?,?,?,1,0)",
             name, parent, order, depth, child, last);
+
+    /// <summary>A browser logged in as the administrator of a new group with every right; its id in group,
+    /// so that a test can take a right away while a page is open, as another administrator may.</summary>
+    public static Browser Staff(Site site, out int group)
+    {
+        group = Id(site, "Insert Into Groups (Groupid,GroupName,Article,Bulletin,Class,Member,Link,Maintain) Values (100+(Select Count(*) From Groups),'全权组',1,1,1,1,1,1)");
+        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values (?,?,?)", "staff" + group, Login.Hash("staff"), group);
+        return Login.Admin(site, "staff" + group, "staff");
+    }
 }

@@ -92,5 +92,13 @@ public class AdminClassTests : IClassFixture<Site>
         Assert.Contains("没有管理此页面的权限", editor.Get("/admin/admin_class.aspx"));
         Assert.Contains("没有管理此页面的权限", editor.Get("/admin/admin_classadd.aspx"));
         Assert.DoesNotContain("没有管理此页面的权限", editor.Get("/admin/admin_article.aspx"));
+
+        // a group that loses the right while the edit page is open: the class stays as it was
+        int id = AdminPages.Class(site, "不改", 0, 50);
+        var staff = AdminPages.Staff(site, out int group);
+        staff.Get("/admin/admin_classedit.aspx?id=" + id);
+        site.Sql("Update Groups Set Class=0 Where Groupid=?", group);
+        Assert.Contains("没有管理此页面的权限", staff.Submit("ClassEditBtn", ("ClassNameTxt", "改了")));
+        Assert.Equal("不改", Of("ClassName", "不改"));
     }
 }

@@ -59,9 +59,33 @@ public class AdminContentTests : IClassFixture<Site>
         Assert.Equal(0L, site.Sql("Select inIndex+0 From aPoll Where Voteid=?", id));
         Assert.Equal("2\n3\n0", site.Sql("Select VoteNum From aPoll Where Voteid=?", id));
         Assert.Contains("最喜欢哪个", new Browser(site).Get("pollview.aspx?id=" + id));
+        // an item added: one count more, the others kept; an item taken away: its count goes with it
+        b.Get("/admin/admin_polledit.aspx?id=" + id);
+        b.Submit("PollEditBtn", ("VoteItemsTxt", "甲\r\n乙\r\n丙\r\n丁"));
+        Assert.Equal("2\n3\n0\n0", site.Sql("Select VoteNum From aPoll Where Voteid=?", id));
+        Assert.Contains("丁", new Browser(site).Get("pollview.aspx?id=" + id));
+        b.Get("/admin/admin_polledit.aspx?id=" + id);
+        b.Submit("PollEditBtn", ("VoteItemsTxt", "甲\r\n乙"));
+        Assert.Equal("2\n3", site.Sql("Select VoteNum From aPoll Where Voteid=?", id));
 
         b.Submit("DeleteBtn", (Browser.InRow(b.Html, "第二个调查", "PollChk"), "on"));
         Assert.Equal(1L, site.Sql("Select Count(*) From aPoll"));
+    }
+
+    [Fact]
+    public void AnAdministratorWhoseGroupLosesTheBulletinRightWhileAPageIsOpenAddsOrChangesNoPoll()
+    {
+        long id = (long)site.Sql("Insert Into aPoll (VoteTitle,VoteItems,VoteNum,Multiple,inIndex) Values ('留下的调查','是\n否','0\n0',0,0); Select last_insert_rowid()");
+        var staff = AdminPages.Staff(site, out int group);
+        staff.Get("/admin/admin_polledit.aspx?id=" + id);
+        site.Sql("Update Groups Set Bulletin=0 Where Groupid=?", group);
+        Assert.Contains("没有管理此页面的权限", staff.Submit("PollEditBtn", ("VoteTitleTxt", "改过的调查")));
+        site.Sql("Update Groups Set Bulletin=1 Where Groupid=?", group);
+        staff.Get("/admin/admin_polladd.aspx");
+        site.Sql("Update Groups Set Bulletin=0 Where Groupid=?", group);
+        staff.Submit("PollAddBtn", ("VoteTitleTxt", "无权加的调查"), ("VoteItemsTxt", "甲"));
+        Assert.Equal("留下的调查", site.Sql("Select Group_Concat(VoteTitle) From aPoll Where VoteTitle Like '%的调查'"));
+        site.Sql("Delete From aPoll Where Voteid=?", id);   // the poll test counts what is there
     }
 
     [Fact]
@@ -110,6 +134,10 @@ public class AdminContentTests : IClassFixture<Site>
         Assert.Contains("value=\"http://b.example/\"", b.Html);
         b.Submit("KeyEditBtn", ("KeyNameTxt", "足球"), ("KeyAltTxt", "球"));
         Assert.Equal("足球|球", site.Sql("Select KeyName||'|'||KeyAlt From aKey Where Keyid=?", id));
+        b.Get("/admin/admin_keyedit.aspx?id=" + id);
+        Assert.Contains("关键字已存在", b.Submit("KeyEditBtn", ("KeyNameTxt", "新闻"), ("KeyUrlTxt", "http://d.example/")));   // another key's name
+        Assert.Equal("新闻|http://c.example/|足球", site.Sql("Select (Select KeyName||'|'||KeyUrl From aKey Where KeyName='新闻')||'|'||KeyName From aKey Where Keyid=?", id));
+        b.Get("/admin/admin_key.aspx");
 
         b.Submit("DeleteBtn", (Browser.InRow(b.Html, "足球", "KeyChk"), "on"));
         Assert.Equal("新闻", site.Sql("Select Group_Concat(KeyName) From aKey"));

@@ -45,11 +45,12 @@ public class AdminPeopleTests : IClassFixture<Site>
         var b = Login.Admin(site);
         b.Get("admin_memberadd.aspx");
         var form = new[] { ("MemberNameTxt", "王小五"), ("MemberPassTxt", "pw123"), ("MemberPassOkTxt", "pw123"), ("EmailTxt", "wang@example.com"),
-            ("QuestionTxt", "问题"), ("AnswerTxt", "答案"), ("GroupDrop", "1"), ("CityTxt", "北京"), ("JobDrop", "教师") };
+            ("QuestionTxt", "问题"), ("AnswerTxt", "答案"), ("GroupDrop", "1"), ("CityTxt", "北京"), ("JobDrop", "教师"), ("BirthdayTxt", "") };
         b.Submit("MemberAddBtn", form);
         Assert.EndsWith("admin_member.aspx", b.Url.AbsolutePath);
         Assert.Contains("王小五", b.Html);
         Assert.Equal(Login.Hash("pw123") + "|1|北京|教师|1", site.Sql("Select MemberPass||'|'||Groupid||'|'||City||'|'||Job||'|'||Sex From Member Where MemberName='王小五'"));
+        Assert.Equal(1L, site.Sql("Select Birthday Is Null From Member Where MemberName='王小五'"));
         Assert.Equal(2, site.Sql("Select MemberNum From Groups Where Groupid=1"));
 
         b.Get("admin_memberadd.aspx");
@@ -71,7 +72,7 @@ public class AdminPeopleTests : IClassFixture<Site>
         Assert.Equal("赵六六", site.Sql("Select MemberName From Member Where Memberid=?", id));
 
         b.Get("admin_memberedit.aspx?id=" + id);
-        b.Submit("EditBtn", ("MemberNameTxt", "赵七七"), ("GroupDrop", "0"), ("RealNameTxt", "赵真名"), ("SexRadl", "0"), ("MemberPassTxt", "newpw"), ("MemberPassOkTxt", "newpw"));
+        b.Submit("EditBtn", ("MemberNameTxt", "赵七七"), ("GroupDrop", "0"), ("RealNameTxt", "赵真名"), ("SexRadl", "0"), ("MemberPassTxt", "newpw"), ("MemberPassOkTxt", "newpw"), ("BirthdayTxt", "不详"));
         Assert.EndsWith("admin_member.aspx", b.Url.AbsolutePath);
         Assert.Equal("赵七七|0|赵真名|0|" + Login.Hash("newpw"), site.Sql("Select MemberName||'|'||Groupid||'|'||RealName||'|'||Sex||'|'||MemberPass From Member Where Memberid=?", id));
         Assert.Equal(0, site.Sql("Select MemberNum From Groups Where Groupid=20"));
@@ -115,6 +116,35 @@ public class AdminPeopleTests : IClassFixture<Site>
         Assert.Equal(0, site.Sql("Select Groupid From Member Where Memberid=?", id));
         b.Submit(Browser.InRow(b.Html, "系统管理员", "DelBtn"));
         Assert.Equal("系统管理员", site.Sql("Select GroupName From Groups Where Groupid=1"));
+
+        // its edit form is disabled, and saving it changes nothing
+        b.Get("admin_groupedit.aspx?id=1");
+        b.Submit("GroupEditBtn", ("GroupNameTxt", "改名组"), ("MemberChk", null));
+        Assert.Equal("系统管理员|1", site.Sql("Select GroupName||'|'||Member From Groups Where Groupid=1"));
+    }
+
+    [Fact]
+    public void AnAdministratorWhoseGroupLosesItsRightsWhileAPageIsOpenChangesNoMemberGroupOrMessage()
+    {
+        int id = NewMember("孙九九");
+        site.Sql("Insert Into GuestBook (Title,UserName,Content,Email,UserIP) Values ('留下的留言','丙','内容','c@example.com','10.0.0.3')");
+        var staff = AdminPages.Staff(site, out int group);
+        void Lose(string page) { site.Sql("Update Groups Set Member=1,Maintain=1 Where Groupid=?", group); staff.Get(page); site.Sql("Update Groups Set Member=0,Maintain=0 Where Groupid=?", group); }
+
+        Lose("admin_member.aspx");
+        Assert.Contains("没有管理此页面的权限", staff.Submit(Browser.InRow(staff.Html, "孙九九", "DelBtn")));
+        Lose("admin_memberedit.aspx?id=" + id);
+        staff.Submit("EditBtn", ("MemberNameTxt", "孙十十"));
+        Lose("admin_memberadd.aspx");
+        staff.Submit("MemberAddBtn", ("MemberNameTxt", "无权加的"), ("MemberPassTxt", "pw"), ("MemberPassOkTxt", "pw"), ("EmailTxt", "no@example.com"), ("QuestionTxt", "问"), ("AnswerTxt", "答"));
+        Assert.Equal("孙九九", site.Sql("Select Group_Concat(MemberName) From Member Where MemberName In ('孙九九','孙十十','无权加的')"));
+        Lose("admin_group.aspx");
+        staff.Submit(Browser.InRow(staff.Html, "全权组", "DelBtn"));
+        Assert.Equal("全权组", site.Sql("Select GroupName From Groups Where Groupid=?", group));
+        Lose("admin_message.aspx");
+        staff.Submit("DeleteBtn", (Browser.InRow(staff.Html, "留下的留言", "MessageChk"), "on"));
+        Assert.Equal(1L, site.Sql("Select Count(*) From GuestBook Where Title='留下的留言'"));
+        site.Sql("Delete From GuestBook Where Title='留下的留言'");   // the guestbook test counts what is there
     }
 
     [Fact]

@@ -86,6 +86,16 @@ public class AdminSiteTests : IClassFixture<Site>
     }
 
     [Fact]
+    public void AnAdministratorWhoseGroupLosesMaintainWhileTheSettingsAreOpenChangesNoSetting()
+    {
+        var staff = AdminPages.Staff(site, out int group);
+        staff.Get("admin_config.aspx");
+        site.Sql("Update Groups Set Maintain=0 Where Groupid=?", group);
+        Assert.Contains("没有管理此页面的权限", staff.Submit("ConfBtn", ("EmailTxt", "staff@news.example")));
+        Assert.NotEqual("staff@news.example", Conf("conf.config", "email"));
+    }
+
+    [Fact]
     public void AnAdministratorCompactsTheDatabase()
     {
         site.Sql("Insert Into Logs (MemberName,LogContent) Values ('admin',?)", new string('x', 2000000));

@@ -53,6 +53,12 @@ public class LinkAndMessagePagesTests : IClassFixture<Site>
         b.Submit("LinkAddBtn", ("LinkNameTxt", "fay site"), ("LinkUrlTxt", "http://fay.example/"), ("LinkLogoTxt", ""), ("LinkRemarkTxt", "个人站点"));
         Assert.Contains("提交成功，请等待管理员审核。", b.Html);
         Assert.Equal(1L, site.Sql("Select Count(*) From aLink Where LinkName='fay site' And MemberName='fay' And LinkPassed=0 And LinkLogo Is Null"));
+
+        // the password changed elsewhere while the form is open: the old login submits nothing
+        b.Get("linkadd.aspx");
+        site.Sql("Update Member Set MemberPass=? Where MemberName='fay'", Login.Hash("new"));
+        b.Submit("LinkAddBtn", ("LinkNameTxt", "fay two"), ("LinkUrlTxt", "http://fay2.example/"), ("LinkRemarkTxt", "第二个"));
+        Assert.Equal(0L, site.Sql("Select Count(*) From aLink Where LinkName='fay two'"));
     }
 
     [Fact]
@@ -75,5 +81,10 @@ public class LinkAndMessagePagesTests : IClassFixture<Site>
         Assert.Equal("delta2", site.Sql("Select LinkName From aLink Where Linkid=?", id));
         Assert.Equal("改过的简介", site.Sql("Select LinkRemark From aLink Where Linkid=?", id));
         Assert.Contains("无权修改此站点。", Member("hal").Get("linkedit.aspx?id=" + id));
+
+        gus.Get("linkedit.aspx?id=" + id);
+        site.Sql("Update Member Set MemberPass=? Where MemberName='gus'", Login.Hash("new"));
+        gus.Submit("LinkEditBtn", ("LinkNameTxt", "delta3"));   // his password changed elsewhere: nothing is saved
+        Assert.Equal("delta2", site.Sql("Select LinkName From aLink Where Linkid=?", id));
     }
 }

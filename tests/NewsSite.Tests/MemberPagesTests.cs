@@ -25,9 +25,10 @@ public class MemberPagesTests : IClassFixture<Site>
         Assert.Contains("memberreg.aspx?Agree=1", b.Get("memberreg.aspx"));
         b.Get("memberreg.aspx?Agree=1");
         var form = new[] { ("MemberNameTxt", "newbie"), ("MemberPassTxt", "pw1"), ("MemberPassOkTxt", "pw1"), ("EmailTxt", "newbie@example.com"),
-            ("HideEmailChk", "on"), ("QuestionTxt", "最喜欢的颜色"), ("AnswerTxt", "蓝色"), ("CityTxt", "杭州") };
+            ("HideEmailChk", "on"), ("QuestionTxt", "最喜欢的颜色"), ("AnswerTxt", "蓝色"), ("CityTxt", "杭州"), ("BirthdayTxt", "") };
         b.Submit("RegBtn", form);
-        Assert.Equal(Login.Hash("pw1"), site.Sql("Select MemberPass From Member Where MemberName='newbie' And Groupid=0 And HideEmail=1 And Answer='蓝色' And City='杭州'"));
+        Assert.Equal(Login.Hash("pw1"), site.Sql("Select MemberPass From Member Where MemberName='newbie' And Groupid=0 And HideEmail=1 And Answer='蓝色' And City='杭州' And Birthday Is Null"));
+        Assert.True(Cookies(b)["MemberPass"].HttpOnly);
         Assert.Contains("欢迎您，newbie！", b.Get("login.aspx"));
 
         var other = new Browser(site);
@@ -47,6 +48,7 @@ public class MemberPagesTests : IClassFixture<Site>
         Assert.Contains("欢迎您，keeper！", page);
         Assert.DoesNotContain("admin/admin_login.aspx", page);
         Assert.Equal(Login.Hash("pw"), Cookies(b)["MemberPass"].Value);
+        Assert.True(Cookies(b)["MemberPass"].HttpOnly && Cookies(b)["MemberName"].HttpOnly);   // page scripts can't read them
         Assert.InRange(Cookies(b)["MemberName"].Expires, DateTime.Now.AddDays(6.9), DateTime.Now.AddDays(7.1));
         Assert.Equal(1, Convert.ToInt32(site.Sql("Select LogTimes From Member Where MemberName='keeper'")));
 
@@ -84,13 +86,14 @@ public class MemberPagesTests : IClassFixture<Site>
     public void AMemberChangesDetailsAndPasswordButNotToAnotherMembersEmail()
     {
         AddMember("editor", "pw");
+        AddMember("taken", "pw");
         var b = new Browser(site);
         Login.Member(b, "editor", "pw");
         Assert.Contains("editor@example.com", b.Get("membermodify.aspx"));
-        Assert.Contains("邮箱已被别人使用", b.Submit("EditBtn", ("EmailTxt", "admin@localhost")));
+        Assert.Contains("邮箱已被别人使用", b.Submit("EditBtn", ("EmailTxt", "taken@example.com")));
         b.Get("membermodify.aspx");
-        b.Submit("EditBtn", ("MemberPassTxt", "pw2"), ("MemberPassOkTxt", "pw2"), ("CityTxt", "苏州"), ("SexRadl", "0"));
-        Assert.Equal(Login.Hash("pw2"), site.Sql("Select MemberPass From Member Where MemberName='editor' And City='苏州' And Sex=0 And Email='editor@example.com'"));
+        b.Submit("EditBtn", ("MemberPassTxt", "pw2"), ("MemberPassOkTxt", "pw2"), ("CityTxt", "苏州"), ("SexRadl", "0"), ("BirthdayTxt", ""));
+        Assert.Equal(Login.Hash("pw2"), site.Sql("Select MemberPass From Member Where MemberName='editor' And City='苏州' And Sex=0 And Email='editor@example.com' And Birthday Is Null"));
         Assert.Contains("欢迎您，editor！", b.Get("login.aspx"));
     }
 
@@ -130,5 +133,20 @@ public class MemberPagesTests : IClassFixture<Site>
         Assert.Contains("添加新闻成功", b.Submit("ArticleAddBtn", article.Append(("aClassddl", open)).ToArray()));
         Assert.Equal("第一节<caption><p>正文</p>", site.Sql("Select Content From Article_nc Where Classid=? And Title='会员来稿' And Summary='<b>摘要</b>' And AddUserName='writer'", open));
         Assert.Equal(1, Convert.ToInt32(site.Sql("Select AddNum From Member Where MemberName='writer'")));
+
+        // a draft of three pages whose first page is deleted keeps the other two, once each
+        b.Get("newsadd.aspx");
+        b.Submit("PageAdd", article.Append(("aClassddl", open)).Append(("TitleTxt", "删页来稿")).ToArray());
+        b.Submit("PageAdd", ("PageTxt", "第二节"), ("PageContent", "二文"));
+        b.Submit("Pageddl", ("Pageddl", "第1页"), ("PageTxt", "第三节"), ("PageContent", "三文"));
+        b.Submit("PageDel");
+        Assert.Equal("第二节<caption>二文<page>第三节<caption>三文", site.Sql("Select Content From Article_temp"));
+
+        // the password changed elsewhere while the form is open: nothing is stored under the old one
+        b.Get("newsadd.aspx");
+        site.Sql("Update Member Set MemberPass=? Where MemberName='writer'", Login.Hash("changed"));
+        b.Submit("ArticleAddBtn", article.Append(("aClassddl", open)).Append(("TitleTxt", "旧密码来稿")).ToArray());
+        Assert.EndsWith("/index.aspx", b.Url.AbsolutePath);
+        Assert.Equal(0L, site.Sql("Select Count(*) From Article_nc Where Title='旧密码来稿'"));
     }
 }

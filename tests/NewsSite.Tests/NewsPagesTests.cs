@@ -130,6 +130,14 @@ public class NewsPagesTests : IClassFixture<NewsPagesTests.Data>
         Assert.Contains("限VIP会员查看", page);
         Assert.DoesNotContain("丙文", page);
         Assert.Equal(0, Convert.ToInt32(data.Site.Sql("Select Hits From Article Where Articleid=?", data.Vip)));
+
+        // to a VIP it is shown while the login holds, and withheld once the password has changed elsewhere
+        data.Site.Sql("Insert Into Member (MemberName,MemberPass,Vip) Values ('vip',?,1)", Login.Hash("pw"));
+        var vip = new Browser(data.Site);
+        Login.Member(vip, "vip", "pw");
+        Assert.Contains("丙文", vip.Get("shownews.aspx?newsid=" + data.Vip));
+        data.Site.Sql("Update Member Set MemberPass=? Where MemberName='vip'", Login.Hash("new"));
+        Assert.Contains("限VIP会员查看", vip.Get("shownews.aspx?newsid=" + data.Vip));
     }
 
     [Fact]

@@ -97,6 +97,11 @@ public class PollAndCommentPagesTests : IClassFixture<Site>
         b.Post("remark.aspx", ("id", id.ToString()), ("body", "再说一句"), ("face", "微笑"));
         News.Class(site, 1, "财经", 0, 1, 0, true);
         Assert.Contains("评论：2", b.Get("hot.aspx"));
+
+        // once carl's password has changed elsewhere, his old login stores no comment
+        site.Sql("Update Member Set MemberPass=? Where MemberName='carl'", Login.Hash("new"));
+        b.Post("remark.aspx", ("id", id.ToString()), ("body", "旧密码的评论"), ("face", "微笑"));
+        Assert.Equal(2L, site.Sql("Select Count(*) From Remark Where Articleid=? And MemberName='carl'", id));
     }
 
     [Fact]

@@ -73,26 +73,26 @@ namespace news.admin
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+Server.MapPath("../" + ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection( strconn );
 				
-				if(!this.Page.IsPostBack)
+				bool blnArticle=false;
+				strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]) + "";
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if(dr.Read())
+					blnArticle=Convert.ToBoolean(dr.GetValue(0));
+
+				myconn.Close();
+
+				if(blnArticle==true)
 				{
-					bool blnArticle=false;
-					strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]) + "";
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if(dr.Read())
-						blnArticle=Convert.ToBoolean(dr.GetValue(0));
-
-					myconn.Close();
-
-					if(blnArticle==true)
+					if(!this.Page.IsPostBack)
 						DataLoad();
-					else
-						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>" );
 				}
 				else
 				{
-					return;
+					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>" );
+					if(this.Page.IsPostBack)
+						Response.End();
 				}
 			}
 			else

@@ -69,27 +69,27 @@ namespace news.admin
             {
                 strconn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
                 myconn = new OleDbConnection(strconn);
-                if (!Page.IsPostBack)
+                bool Check = false;
+                strsql = "Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
+                cmd = new OleDbCommand(strsql, myconn);
+                myconn.Open();
+                dr = cmd.ExecuteReader();
+                if (dr.Read())
                 {
-                    bool Check = false;
-                    strsql = "Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
-                    cmd = new OleDbCommand(strsql, myconn);
-                    myconn.Open();
-                    dr = cmd.ExecuteReader();
-                    if (dr.Read())
-                    {
-                        Check = Convert.ToBoolean(dr.GetValue(0));
-                    }
-                    myconn.Close();
-                    if (Check)
-                    {
+                    Check = Convert.ToBoolean(dr.GetValue(0));
+                }
+                myconn.Close();
+                if (Check)
+                {
+                    if (!Page.IsPostBack)
                         DataLoad();
-                    }
-                    else
-                    {
-                        Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
-                    }
-                } 
+                }
+                else
+                {
+                    Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+                    if (Page.IsPostBack)
+                        Response.End();
+                }
             }
         }
 
@@ -284,7 +284,7 @@ namespace news.admin
                     int i;
                     for (i = 0; i < Pageddl.Items.Count; i++)
                     {
-                        if (i == 0 && Pageddl.SelectedIndex != 0)
+                        if ((i == 0 && Pageddl.SelectedIndex != 0) || (i == 1 && Pageddl.SelectedIndex == 0))
                         {
                             Content = PageArray.GetValue(i).ToString();
                         }

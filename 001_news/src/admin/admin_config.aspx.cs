@@ -64,33 +64,33 @@ namespace news.admin
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+ Server.MapPath("../"+ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
 
-				if (!this.Page.IsPostBack)
+				#region 检查权限
+				bool m=false;
+				
+				strsql="Select Maintain From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if (dr.Read())
 				{
-					#region 检查权限
-					bool m=false;
-					
-					strsql="Select Maintain From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if (dr.Read())
-					{
-						m=Convert.ToBoolean(dr.GetValue(0));
-					}
-					myconn.Close();
-					
-					if (m)
-					{
-						this.DataLoad();
-					}
-					else
-					{
-						//没有权限，跳转到主页
-						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
-					}
-
-					#endregion
+					m=Convert.ToBoolean(dr.GetValue(0));
 				}
+				myconn.Close();
+				
+				if (m)
+				{
+					if (!this.Page.IsPostBack)
+						this.DataLoad();
+				}
+				else
+				{
+					//没有权限，跳转到主页
+					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+					if (this.Page.IsPostBack)
+						Response.End();
+				}
+
+				#endregion
 			}
 			else
 			{

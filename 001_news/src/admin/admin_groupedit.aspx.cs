@@ -119,6 +119,11 @@ namespace news.admin
 
 		private void GroupEditBtn_Click(object sender, System.EventArgs e)
 		{
+			// the system manager group, whose form is disabled, is not changed
+			if(Convert.ToInt32(Request.QueryString["id"])==1)
+			{
+				Response.Redirect("admin_group.aspx");
+			}
 			strsql = "Update Groups Set GroupName='" + TxtFormat.InSingleLine(GroupNameTxt.Text) +"',Article="+ ArticleChk.Checked +",Bulletin="+ BulletinChk.Checked +",Class="+ ClassChk.Checked +",Member="+ MemberChk.Checked +",Link="+ LinkChk.Checked +",Maintain="+ MaintainChk.Checked + " Where Groupid=" + Convert.ToInt32(Request.QueryString["id"]);
 			cmd = new OleDbCommand(strsql, myconn);
 			myconn.Open();

@@ -125,7 +125,14 @@ namespace news.admin
 			dr = cmd.ExecuteReader();
 			if (dr.Read())
 			{
-				// the key name already exists: update that record
+				// the name is another key's: neither key is changed
+				if (Convert.ToInt32(dr.GetValue(0))!=Convert.ToInt32(Request.QueryString["id"]))
+				{
+					myconn.Close();
+					Response.Write("<script>alert('关键字已存在。');location.href='admin_keyedit.aspx?id=" + Convert.ToInt32(Request.QueryString["id"]) + "'</script>");
+					return;
+				}
+				// the key keeps its name: update it
 				strsql = "Update aKey Set KeyName='" + TxtFormat.InSingleLine(KeyNameTxt.Text) + "',KeyUrl='" + TxtFormat.InSingleLine(KeyUrlTxt.Text) + "',KeyAlt=" + KeyAltTxt.Text + " Where Keyid=" + Convert.ToInt32(dr.GetValue(0));
 				cmd = new OleDbCommand(strsql, myconn);
 				dr.Close();

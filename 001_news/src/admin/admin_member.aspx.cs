@@ -58,19 +58,16 @@ namespace news.admin
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Server.MapPath("../" + ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
 
-				if(!this.IsPostBack)
-				{
-					bool member=false;
-					strsql="Select Member From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if(dr.Read()) member=Convert.ToBoolean(dr.GetValue(0));
-					myconn.Close();
+				bool member=false;
+				strsql="Select Member From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if(dr.Read()) member=Convert.ToBoolean(dr.GetValue(0));
+				myconn.Close();
 
-					if(member){DataLoad();}
-					else{Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");}
-				}
+				if(member){if(!this.IsPostBack) DataLoad();}
+				else{Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>"); if(this.IsPostBack) Response.End();}
 			}
 			else{Response.Redirect("admin_login.aspx");}
 		}

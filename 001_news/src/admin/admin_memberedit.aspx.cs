@@ -88,27 +88,29 @@ namespace news.admin
 			{
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+Server.MapPath("../"+System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				if (!this.Page.IsPostBack)
+				bool Maintain=false;
+				strsql="Select Member From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if (dr.Read())
 				{
-					bool Maintain=false;
-					strsql="Select Member From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if (dr.Read())
-					{
-						Maintain=Convert.ToBoolean(dr.GetValue(0));
-					}
-					myconn.Close();
-					if (Maintain)
+					Maintain=Convert.ToBoolean(dr.GetValue(0));
+				}
+				myconn.Close();
+				if (Maintain)
+				{
+					if (!this.Page.IsPostBack)
 					{
 						BirthdayTxt.Text=DateTime.Now.ToShortDateString();
 						DataLoad();
 					}
-					else
-					{
-						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
-					}
+				}
+				else
+				{
+					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+					if (this.Page.IsPostBack)
+						Response.End();
 				}
 			}
 			else
@@ -270,7 +272,8 @@ namespace news.admin
 			}
 			QuestionTxt.Text=TxtFormat.InSingleLine(QuestionTxt.Text);
 			AnswerTxt.Text=TxtFormat.InSingleLine(AnswerTxt.Text);
-			TimeSpan ts=DateTime.Now-Convert.ToDateTime(BirthdayTxt.Text);
+			DateTime BirthdayDate;
+			TimeSpan ts=DateTime.TryParse(BirthdayTxt.Text,out BirthdayDate) ? DateTime.Now-BirthdayDate : TimeSpan.Zero;
 			if (ts.Days>0)
 			{
 				Birthday=Convert.ToDateTime(BirthdayTxt.Text);

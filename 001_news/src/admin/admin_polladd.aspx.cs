@@ -87,23 +87,22 @@ namespace news.admin
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + 
 					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				if (Page.IsPostBack==false)
+				//判断是否有管理此页面的权限
+				bool CheckString=false;
+				strsql="Select Bulletin From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if (dr.Read())
 				{
-					//判断是否有管理此页面的权限
-					bool CheckString=false;
-					strsql="Select Bulletin From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if (dr.Read())
-					{
-						CheckString=Convert.ToBoolean(dr.GetValue(0));
-					}
-					myconn.Close();
-					if (CheckString==false)
-					{
-						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
-					}
+					CheckString=Convert.ToBoolean(dr.GetValue(0));
+				}
+				myconn.Close();
+				if (CheckString==false)
+				{
+					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+					if (Page.IsPostBack)
+						Response.End();
 				}
 			}
 		}

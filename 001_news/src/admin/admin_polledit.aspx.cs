@@ -90,24 +90,24 @@ namespace news.admin
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + 
 					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				if (Page.IsPostBack==false)
+				//判断是否有管理此页面的权限
+				bool CheckString=false;
+				strsql="Select Bulletin From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
+				myconn.Close();
+				if (CheckString==true)
 				{
-					//判断是否有管理此页面的权限
-					bool CheckString=false;
-					strsql="Select Bulletin From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
-					myconn.Close();
-					if (CheckString==true)
-					{
+					if (Page.IsPostBack==false)
 						DataLoad();
-					}
-					else
-					{
-						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
-					}
+				}
+				else
+				{
+					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+					if (Page.IsPostBack)
+						Response.End();
 				}
 			}
 		}
@@ -142,14 +142,28 @@ namespace news.admin
 			VoteTitleTxt.Text=TxtFormat.InSingleLine(VoteTitleTxt.Text);
 			VoteItemsTxt.Text=TxtFormat.InMultiLine(VoteItemsTxt.Text,255);
 
+			//投票计数：每项一个，原有各项的票数不变，新加的项为0
+			strsql="Select VoteNum From aPoll Where Voteid=" + Convert.ToInt32(Request.QueryString["id"]);
+			cmd=new OleDbCommand(strsql,myconn);
+			myconn.Open();
+			dr=cmd.ExecuteReader();
+			string[] OldNum=dr.Read() ? dr.GetValue(0).ToString().Split('\n') : new string[0];
+			dr.Close();
+			string strNum="";
+			string[] Mystr=VoteItemsTxt.Text.Split('\n');
+			for (int i=0;i<Mystr.Length;i++)
+			{
+				strNum=strNum + (i<OldNum.Length ? OldNum[i].Trim() : "0") + System.Environment.NewLine;
+			}
+			strNum=strNum.Trim();
 			//更新调查主题
-			strsql="Update aPoll Set VoteTitle=?,VoteItems=?,VoteNum=VoteNum,Multiple=" + 
+			strsql="Update aPoll Set VoteTitle=?,VoteItems=?,VoteNum=?,Multiple=" + 
 				MultipleChk.Checked + ",inIndex=" + inIndexChk.Checked +  
 				" Where Voteid=" + Convert.ToInt32(Request.QueryString["id"]);
 			cmd=new OleDbCommand(strsql,myconn);
 			cmd.Parameters.Add(new OleDbParameter("@VoteTitle",VoteTitleTxt.Text));
 			cmd.Parameters.Add(new OleDbParameter("@VoteItems",VoteItemsTxt.Text));
-			myconn.Open();
+			cmd.Parameters.Add(new OleDbParameter("@VoteNum",strNum));
 			cmd.ExecuteNonQuery();
 			//添加日志
 			strsql="Insert Into Logs (MemberName,LogContent) Values";

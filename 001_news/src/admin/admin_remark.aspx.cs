@@ -95,24 +95,24 @@ namespace news.admin
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + 
 					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				if (Page.IsPostBack==false)
+				//判断是否有管理此页面的权限
+				bool CheckString=false;
+				strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
+				cmd=new OleDbCommand(strsql,myconn);
+				myconn.Open();
+				dr=cmd.ExecuteReader();
+				if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
+				myconn.Close();
+				if (CheckString==true)
 				{
-					//判断是否有管理此页面的权限
-					bool CheckString=false;
-					strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
-					cmd=new OleDbCommand(strsql,myconn);
-					myconn.Open();
-					dr=cmd.ExecuteReader();
-					if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
-					myconn.Close();
-					if (CheckString==true)
-					{
+					if (Page.IsPostBack==false)
 						DataLoad();
-					}
-					else
-					{
-						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
-					}
+				}
+				else
+				{
+					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
+					if (Page.IsPostBack)
+						Response.End();
 				}
 			}
 		}
