@@ -136,7 +136,7 @@ namespace news
 			ServerApp        = Application.Contents.Count.ToString().ToString();    //Application个数
 			ServerCache      = Cache.Count.ToString();  //Cache个数
 			ServerFso    = Check("Scripting.FileSystemObject");               //FSO版本
-			ServerTimeOut   = Server.ScriptTimeout.ToString() + "毫秒"; //访问时限
+			ServerTimeOut   = Server.ScriptTimeout.ToString() + "秒"; //访问时限
 
 			//获取系统版本
 			news.admin.Version Ver=new news.admin.Version();

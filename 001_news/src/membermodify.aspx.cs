@@ -263,6 +263,7 @@ namespace news
 
 		private void EditBtn_Click(object sender, System.EventArgs e)
 		{
+			if (!Page.IsValid) return;
 			EmailTxt.Text=TxtFormat.InSingleLine(EmailTxt.Text);
 
 			strsql="Select Email From Member Where Email=? And MemberName<>?";

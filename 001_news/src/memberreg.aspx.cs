@@ -189,6 +189,7 @@ namespace news
 
 		private void RegBtn_Click(object sender, System.EventArgs e)
 		{
+			if(!Page.IsValid) return;
 			HtmlTextFormat.TextFormat TextFormat=new HtmlTextFormat.TextFormat();
 			MemberNameTxt.Text=TextFormat.InSingleLine(MemberNameTxt.Text);
 			EmailTxt.Text=TextFormat.InSingleLine(EmailTxt.Text);

@@ -194,6 +194,7 @@ namespace news
 
 		private void MessageAddBtn_Click(object sender, System.EventArgs e)
 		{
+			if (!Page.IsValid) return;
 			HtmlTextFormat.TextFormat tf = new HtmlTextFormat.TextFormat();
 			strsql = "Insert Into GuestBook (Title,UserName,Content,Email,UserIP) Values";
 			strsql = strsql + " (?,?,?,?,?)";

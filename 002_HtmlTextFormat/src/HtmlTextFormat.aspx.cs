@@ -116,7 +116,8 @@ namespace HtmlTextFormat
             instr = instr.Replace("'", "&apos;");
             if (instr.Length > x)
             {
-                instr = instr.Substring(0, x);
+                //不留下被截断的字符实体
+                instr = Regex.Replace(instr.Substring(0, x), "&[^;]*$", "");
             } 
             return instr;
         }

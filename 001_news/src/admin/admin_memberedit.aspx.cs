@@ -399,7 +399,7 @@ namespace news.admin
 				cmd.ExecuteNonQuery();	
 			}
 			
-			if (GroupDrop.SelectedValue!=ViewState["Groupid"].ToString())
+			if (GroupDrop.SelectedValue!=Convert.ToString(ViewState["Groupid"]))
 			{
 				strsql="Update Groups Set MemberNum=MemberNum-1 Where Groupid="+Convert.ToInt32(ViewState["Groupid"]);
 				cmd=new OleDbCommand(strsql,myconn);

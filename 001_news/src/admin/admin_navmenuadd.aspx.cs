@@ -107,7 +107,7 @@ namespace news.admin
 			da.Fill(ds,"MainMenu");
 			for(int i=0;i<ds.Tables["MainMenu"].Rows.Count;i++)
 			{
-				ListItem item=new ListItem("&rarr;"+ds.Tables["MainMenu"].Rows[i]["MenuName"].ToString(),ds.Tables["MainMenu"].Rows[i]["Menuid"].ToString());
+				ListItem item=new ListItem("→"+ds.Tables["MainMenu"].Rows[i]["MenuName"].ToString(),ds.Tables["MainMenu"].Rows[i]["Menuid"].ToString());
 				MenuTypeDrop.Items.Add(item);
 			}
 			ds.Dispose();
