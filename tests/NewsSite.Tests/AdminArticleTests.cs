@@ -118,17 +118,15 @@ public class AdminArticleTests : IClassFixture<Site>
         int a = NewClass("收权");
         int id = NewArticle("Article", a, "留下的新闻");
         int remark = AdminPages.Id(site, "Insert Into Remark (Articleid,MemberName,RemarkBody,Face,IP) Values (?,'amy','留下的评论','1','1.1.1.1')", id);
-        var staff = AdminPages.Staff(site, out int group);
-        void Lose(string page) { site.Sql("Update Groups Set Article=1 Where Groupid=?", group); staff.Get(page); site.Sql("Update Groups Set Article=0 Where Groupid=?", group); }
-
-        Lose("/admin/admin_article.aspx?cid=" + a);
-        Assert.Contains("没有管理此页面的权限", staff.Submit("DeleteBtn", (Browser.InRow(staff.Html, "留下的新闻", "ArticleChk"), "on")));
-        Lose("/admin/admin_articleadd.aspx");
-        staff.Submit("ArticleAddBtn", ("aClassddl", a.ToString()), ("TitleTxt", "无权添加"), ("PageTxt", "页"), ("PageContent", "文"), ("SummaryTxt", "摘要"));
-        Lose("/admin/admin_remark.aspx");
-        staff.Submit("DeleteBtn", (Browser.InRow(staff.Html, "留下的评论", "RemarkChk"), "on"));
-        Lose("/admin/admin_remarkedit.aspx?id=" + remark);
-        staff.Submit("RemarkEditBtn", ("RemarkBodyTxt", "改过的评论"));
+        var staff = new Staff(site);
+        var b = staff.Open("/admin/admin_article.aspx?cid=" + a, "Article");
+        Assert.Contains("没有管理此页面的权限", b.Submit("DeleteBtn", (Browser.InRow(b.Html, "留下的新闻", "ArticleChk"), "on")));
+        staff.Open("/admin/admin_articleadd.aspx", "Article");
+        b.Submit("ArticleAddBtn", ("aClassddl", a.ToString()), ("TitleTxt", "无权添加"), ("PageTxt", "页"), ("PageContent", "文"), ("SummaryTxt", "摘要"));
+        staff.Open("/admin/admin_remark.aspx", "Article");
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "留下的评论", "RemarkChk"), "on"));
+        staff.Open("/admin/admin_remarkedit.aspx?id=" + remark, "Article");
+        b.Submit("RemarkEditBtn", ("RemarkBodyTxt", "改过的评论"));
         Assert.Equal(1L, site.Sql("Select Count(*) From Article Where Classid=?", a));
         Assert.Equal("留下的评论", site.Sql("Select RemarkBody From Remark Where Remarkid=?", remark));
     }
@@ -156,12 +154,30 @@ static class AdminPages
         Id(site, "Insert Into aClass (ClassName,Parentid,Orderid,Depth,Child,LastNode,CanAdd,ImgClass) Values (?,?,?,?,?,?,1,0)",
             name, parent, order, depth, child, last);
 
-    /// <summary>A browser logged in as the administrator of a new group with every right; its id in group,
-    /// so that a test can take a right away while a page is open, as another administrator may.</summary>
-    public static Browser Staff(Site site, out int group)
+}
+
+/// <summary>A browser logged in as the administrator of a new group with every right. Open shows a page, then
+/// takes the named rights from the group, as another administrator may while the page is open.</summary>
+sealed class Staff
+{
+    readonly Site site;
+    public readonly int Group;
+    public readonly Browser Browser;
+
+    public Staff(Site site)
     {
-        group = Id(site, "Insert Into Groups (Groupid,GroupName,Article,Bulletin,Class,Member,Link,Maintain) Values (100+(Select Count(*) From Groups),'全权组',1,1,1,1,1,1)");
-        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values (?,?,?)", "staff" + group, Login.Hash("staff"), group);
-        return Login.Admin(site, "staff" + group, "staff");
+        this.site = site;
+        Group = AdminPages.Id(site, "Insert Into Groups (Groupid,GroupName,Article,Bulletin,Class,Member,Link,Maintain) Values (100+(Select Count(*) From Groups),'全权组',1,1,1,1,1,1)");
+        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values (?,?,?)", "staff" + Group, Login.Hash("staff"), Group);
+        Browser = Login.Admin(site, "staff" + Group, "staff");
+    }
+
+    /// <summary>rights as "Member,Maintain"; they are given back before the page is shown.</summary>
+    public Browser Open(string page, string rights)
+    {
+        site.Sql("Update Groups Set " + rights.Replace(",", "=1,") + "=1 Where Groupid=?", Group);
+        Browser.Get(page);
+        site.Sql("Update Groups Set " + rights.Replace(",", "=0,") + "=0 Where Groupid=?", Group);
+        return Browser;
     }
 }

@@ -95,9 +95,7 @@ public class AdminClassTests : IClassFixture<Site>
 
         // a group that loses the right while the edit page is open: the class stays as it was
         int id = AdminPages.Class(site, "不改", 0, 50);
-        var staff = AdminPages.Staff(site, out int group);
-        staff.Get("/admin/admin_classedit.aspx?id=" + id);
-        site.Sql("Update Groups Set Class=0 Where Groupid=?", group);
+        var staff = new Staff(site).Open("/admin/admin_classedit.aspx?id=" + id, "Class");
         Assert.Contains("没有管理此页面的权限", staff.Submit("ClassEditBtn", ("ClassNameTxt", "改了")));
         Assert.Equal("不改", Of("ClassName", "不改"));
     }

@@ -76,14 +76,9 @@ public class AdminContentTests : IClassFixture<Site>
     public void AnAdministratorWhoseGroupLosesTheBulletinRightWhileAPageIsOpenAddsOrChangesNoPoll()
     {
         long id = (long)site.Sql("Insert Into aPoll (VoteTitle,VoteItems,VoteNum,Multiple,inIndex) Values ('留下的调查','是\n否','0\n0',0,0); Select last_insert_rowid()");
-        var staff = AdminPages.Staff(site, out int group);
-        staff.Get("/admin/admin_polledit.aspx?id=" + id);
-        site.Sql("Update Groups Set Bulletin=0 Where Groupid=?", group);
-        Assert.Contains("没有管理此页面的权限", staff.Submit("PollEditBtn", ("VoteTitleTxt", "改过的调查")));
-        site.Sql("Update Groups Set Bulletin=1 Where Groupid=?", group);
-        staff.Get("/admin/admin_polladd.aspx");
-        site.Sql("Update Groups Set Bulletin=0 Where Groupid=?", group);
-        staff.Submit("PollAddBtn", ("VoteTitleTxt", "无权加的调查"), ("VoteItemsTxt", "甲"));
+        var staff = new Staff(site);
+        Assert.Contains("没有管理此页面的权限", staff.Open("/admin/admin_polledit.aspx?id=" + id, "Bulletin").Submit("PollEditBtn", ("VoteTitleTxt", "改过的调查")));
+        staff.Open("/admin/admin_polladd.aspx", "Bulletin").Submit("PollAddBtn", ("VoteTitleTxt", "无权加的调查"), ("VoteItemsTxt", "甲"));
         Assert.Equal("留下的调查", site.Sql("Select Group_Concat(VoteTitle) From aPoll Where VoteTitle Like '%的调查'"));
         site.Sql("Delete From aPoll Where Voteid=?", id);   // the poll test counts what is there
     }

@@ -128,21 +128,17 @@ public class AdminPeopleTests : IClassFixture<Site>
     {
         int id = NewMember("孙九九");
         site.Sql("Insert Into GuestBook (Title,UserName,Content,Email,UserIP) Values ('留下的留言','丙','内容','c@example.com','10.0.0.3')");
-        var staff = AdminPages.Staff(site, out int group);
-        void Lose(string page) { site.Sql("Update Groups Set Member=1,Maintain=1 Where Groupid=?", group); staff.Get(page); site.Sql("Update Groups Set Member=0,Maintain=0 Where Groupid=?", group); }
-
-        Lose("admin_member.aspx");
-        Assert.Contains("没有管理此页面的权限", staff.Submit(Browser.InRow(staff.Html, "孙九九", "DelBtn")));
-        Lose("admin_memberedit.aspx?id=" + id);
-        staff.Submit("EditBtn", ("MemberNameTxt", "孙十十"));
-        Lose("admin_memberadd.aspx");
-        staff.Submit("MemberAddBtn", ("MemberNameTxt", "无权加的"), ("MemberPassTxt", "pw"), ("MemberPassOkTxt", "pw"), ("EmailTxt", "no@example.com"), ("QuestionTxt", "问"), ("AnswerTxt", "答"));
+        var staff = new Staff(site);
+        var b = staff.Open("admin_member.aspx", "Member");
+        Assert.Contains("没有管理此页面的权限", b.Submit(Browser.InRow(b.Html, "孙九九", "DelBtn")));
+        staff.Open("admin_memberedit.aspx?id=" + id, "Member").Submit("EditBtn", ("MemberNameTxt", "孙十十"));
+        staff.Open("admin_memberadd.aspx", "Member").Submit("MemberAddBtn", ("MemberNameTxt", "无权加的"), ("MemberPassTxt", "pw"), ("MemberPassOkTxt", "pw"), ("EmailTxt", "no@example.com"), ("QuestionTxt", "问"), ("AnswerTxt", "答"));
         Assert.Equal("孙九九", site.Sql("Select Group_Concat(MemberName) From Member Where MemberName In ('孙九九','孙十十','无权加的')"));
-        Lose("admin_group.aspx");
-        staff.Submit(Browser.InRow(staff.Html, "全权组", "DelBtn"));
-        Assert.Equal("全权组", site.Sql("Select GroupName From Groups Where Groupid=?", group));
-        Lose("admin_message.aspx");
-        staff.Submit("DeleteBtn", (Browser.InRow(staff.Html, "留下的留言", "MessageChk"), "on"));
+        staff.Open("admin_group.aspx", "Member");
+        b.Submit(Browser.InRow(b.Html, "全权组", "DelBtn"));
+        Assert.Equal("全权组", site.Sql("Select GroupName From Groups Where Groupid=?", staff.Group));
+        staff.Open("admin_message.aspx", "Maintain");
+        b.Submit("DeleteBtn", (Browser.InRow(b.Html, "留下的留言", "MessageChk"), "on"));
         Assert.Equal(1L, site.Sql("Select Count(*) From GuestBook Where Title='留下的留言'"));
         site.Sql("Delete From GuestBook Where Title='留下的留言'");   // the guestbook test counts what is there
     }

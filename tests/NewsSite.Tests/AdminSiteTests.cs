@@ -88,9 +88,7 @@ public class AdminSiteTests : IClassFixture<Site>
     [Fact]
     public void AnAdministratorWhoseGroupLosesMaintainWhileTheSettingsAreOpenChangesNoSetting()
     {
-        var staff = AdminPages.Staff(site, out int group);
-        staff.Get("admin_config.aspx");
-        site.Sql("Update Groups Set Maintain=0 Where Groupid=?", group);
+        var staff = new Staff(site).Open("admin_config.aspx", "Maintain");
         Assert.Contains("没有管理此页面的权限", staff.Submit("ConfBtn", ("EmailTxt", "staff@news.example")));
         Assert.NotEqual("staff@news.example", Conf("conf.config", "email"));
     }
