@@ -72,8 +72,8 @@ namespace news
             this.Style = info.StyleFilePath;
             info.Dispose();
             this.CopyRight.Visible = true;
-            CopyRightInfo info2 = new CopyRightInfo();
-            this.CopyRight.Text = info2.CopyRight();
+            CopyRightInfo copyRightInfo = new CopyRightInfo();
+            this.CopyRight.Text = copyRightInfo.CopyRight();
         }
 
         private void DataLoad()
@@ -89,25 +89,25 @@ namespace news
             this.strsql = "Select Classid,ClassName,Parentid From aClass where Depth=1 Order By Orderid";
             this.da = new OleDbDataAdapter(this.strsql, this.myconn);
             this.da.Fill(this.ds, "cClass");
-            int num = 0;
+            int cid = 0;
             if (this.ds.Tables["pClass"].Rows.Count > 0)
             {
-                this.strsql = "Select Top 8 Articleid,Classid,Title,DateTime,HighLight From Article Where Classid=" + Convert.ToInt32(this.ds.Tables["pClass"].Rows[num]["Classid"]) + " Order By Articleid Desc";
+                this.strsql = "Select Top 8 Articleid,Classid,Title,DateTime,HighLight From Article Where Classid=" + Convert.ToInt32(this.ds.Tables["pClass"].Rows[cid]["Classid"]) + " Order By Articleid Desc";
                 if (this.ds.Tables["pClass"].Rows.Count > 1)
                 {
                     for (int i = 1; i < this.ds.Tables["pClass"].Rows.Count; i++)
                     {
-                        num = Convert.ToInt32(this.ds.Tables["pClass"].Rows[i]["Classid"]);
-                        this.strsql = this.strsql + " Union All (Select Top 8 Articleid,Classid,Title,DateTime,HighLight From Article Where Classid=" + num + " Order By Articleid Desc)";
+                        cid = Convert.ToInt32(this.ds.Tables["pClass"].Rows[i]["Classid"]);
+                        this.strsql = this.strsql + " Union All (Select Top 8 Articleid,Classid,Title,DateTime,HighLight From Article Where Classid=" + cid + " Order By Articleid Desc)";
                     }
                 }
                 this.da = new OleDbDataAdapter(this.strsql, this.myconn);
                 this.da.Fill(this.ds, "Article");
-                DataColumn column = this.ds.Tables["pClass"].Columns["Classid"];
-                DataColumn column2 = this.ds.Tables["cClass"].Columns["Parentid"];
-                DataColumn column3 = this.ds.Tables["Article"].Columns["Classid"];
-                this.ds.Relations.Add("Relation_cClass", column, column2);
-                this.ds.Relations.Add("Relation_Article", column, column3);
+                DataColumn pColumn = this.ds.Tables["pClass"].Columns["Classid"];
+                DataColumn cColumn = this.ds.Tables["cClass"].Columns["Parentid"];
+                DataColumn articleColumn = this.ds.Tables["Article"].Columns["Classid"];
+                this.ds.Relations.Add("Relation_cClass", pColumn, cColumn);
+                this.ds.Relations.Add("Relation_Article", pColumn, articleColumn);
                 this.ClassList.DataSource = this.ds.Tables["pClass"].DefaultView;
                 this.ClassList.DataBind();
                 this.dlNavList.DataSource = this.ds.Tables["pClass"].DefaultView;
@@ -120,13 +120,13 @@ namespace news
             this.da = new OleDbDataAdapter(this.strsql, this.myconn);
             this.da.Fill(this.ds, "IndexTop");
             this.ds.Tables["IndexTop"].Columns.Add("ClassName", typeof(string));
-            for (int num2 = 0; num2 < this.ds.Tables["IndexTop"].Rows.Count; num2++)
+            for (int i = 0; i < this.ds.Tables["IndexTop"].Rows.Count; i++)
             {
-                for (int num3 = 0; num3 < this.ds.Tables["aClass"].Rows.Count; num3++)
+                for (int j = 0; j < this.ds.Tables["aClass"].Rows.Count; j++)
                 {
-                    if (Convert.ToInt32(this.ds.Tables["IndexTop"].Rows[num2]["Classid"]) == Convert.ToInt32(this.ds.Tables["aClass"].Rows[num3]["Classid"]))
+                    if (Convert.ToInt32(this.ds.Tables["IndexTop"].Rows[i]["Classid"]) == Convert.ToInt32(this.ds.Tables["aClass"].Rows[j]["Classid"]))
                     {
-                        this.ds.Tables["IndexTop"].Rows[num2]["ClassName"] = this.ds.Tables["aClass"].Rows[num3]["ClassName"];
+                        this.ds.Tables["IndexTop"].Rows[i]["ClassName"] = this.ds.Tables["aClass"].Rows[j]["ClassName"];
                     }
                 }
             }
@@ -204,23 +204,21 @@ namespace news
             this.da.Fill(this.ds, "aPoll");
             for (int k = 0; k < this.ds.Tables["aPoll"].Rows.Count; k++)
             {
-                int num7 = 0;
-                string str = "";
-                string[] strArray = this.ds.Tables["aPoll"].Rows[k]["VoteItems"].ToString().Split(new char[] { '\n' });
-                foreach (string str2 in strArray)
+                int i = 0;
+                string voteHtml = "";
+                string[] items = this.ds.Tables["aPoll"].Rows[k]["VoteItems"].ToString().Split('\n');
+                foreach (string item in items)
                 {
                     if (!Convert.ToBoolean(this.ds.Tables["aPoll"].Rows[k]["Multiple"]))
                     {
-                        object obj2 = str;
-                        str = string.Concat(new object[] { obj2, "<input type='radio' value='", num7, "' name='item'/>", str2, "<br/>" });
+                        voteHtml = voteHtml + "<input type='radio' value='" + i + "' name='item'/>" + item + "<br/>";
                     }
                     else
                     {
-                        object obj3 = str;
-                        str = string.Concat(new object[] { obj3, "<input type='checkbox' value='", num7, "' name='item'/>", str2, "<br/>" });
+                        voteHtml = voteHtml + "<input type='checkbox' value='" + i + "' name='item'/>" + item + "<br/>";
                     }
-                    num7++;
-                    this.ds.Tables["aPoll"].Rows[k]["VoteItems"] = str;
+                    i++;
+                    this.ds.Tables["aPoll"].Rows[k]["VoteItems"] = voteHtml;
                 }
             }
             this.VoteList.DataSource = this.ds.Tables["aPoll"].DefaultView;

@@ -58,8 +58,8 @@ namespace news
             this.Style = info.StyleFilePath;
             info.Dispose();
             this.CopyRight.Visible = true;
-            CopyRightInfo info2 = new CopyRightInfo();
-            this.CopyRight.Text = info2.CopyRight();
+            CopyRightInfo copyRightInfo = new CopyRightInfo();
+            this.CopyRight.Text = copyRightInfo.CopyRight();
         }
 
         private void CheckLogin()
@@ -102,7 +102,7 @@ namespace news
             this.LinkNameTxt.Text = this.TxtFormat.InSingleLine(this.LinkNameTxt.Text);
             this.LinkUrlTxt.Text = this.TxtFormat.InSingleLine(this.LinkUrlTxt.Text);
             this.LinkLogoTxt.Text = this.TxtFormat.InSingleLine(this.LinkLogoTxt.Text);
-            this.LinkRemarkTxt.Text = this.TxtFormat.InMultiLine(this.LinkRemarkTxt.Text, 0xff);
+            this.LinkRemarkTxt.Text = this.TxtFormat.InMultiLine(this.LinkRemarkTxt.Text, 255);
             object linkLogo;
             if (this.LinkLogoTxt.Text == "")
             {

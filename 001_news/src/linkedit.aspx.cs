@@ -58,8 +58,8 @@ namespace news
             this.Style = info.StyleFilePath;
             info.Dispose();
             this.CopyRight.Visible = true;
-            CopyRightInfo info2 = new CopyRightInfo();
-            this.CopyRight.Text = info2.CopyRight();
+            CopyRightInfo copyRightInfo = new CopyRightInfo();
+            this.CopyRight.Text = copyRightInfo.CopyRight();
         }
 
         private void DataLoad()
@@ -72,8 +72,8 @@ namespace news
             this.dr = this.cmd.ExecuteReader();
             if (this.dr.Read())
             {
-                string strA = this.dr.GetString(0);
-                byte num2 = Convert.ToByte(this.dr.GetValue(1));
+                string memberName = this.dr.GetString(0);
+                byte groupid = Convert.ToByte(this.dr.GetValue(1));
                 this.dr.Close();
                 if (Convert.ToInt32(base.Request.QueryString["id"]) > 0)
                 {
@@ -82,7 +82,7 @@ namespace news
                     this.dr = this.cmd.ExecuteReader();
                     if (this.dr.Read())
                     {
-                        if ((this.dr.GetString(5) == strA) || (num2 == 1))
+                        if ((this.dr.GetString(5) == memberName) || (groupid == 1))
                         {
                             if (!this.Page.IsPostBack)
                             {
@@ -138,7 +138,7 @@ namespace news
             this.LinkNameTxt.Text = this.TxtFormat.InSingleLine(this.LinkNameTxt.Text);
             this.LinkUrlTxt.Text = this.TxtFormat.InSingleLine(this.LinkUrlTxt.Text);
             this.LinkLogoTxt.Text = this.TxtFormat.InSingleLine(this.LinkLogoTxt.Text);
-            this.LinkRemarkTxt.Text = this.TxtFormat.InMultiLine(this.LinkRemarkTxt.Text, 0xff);
+            this.LinkRemarkTxt.Text = this.TxtFormat.InMultiLine(this.LinkRemarkTxt.Text, 255);
             object linkLogo;
             if (this.LinkLogoTxt.Text == "")
             {
