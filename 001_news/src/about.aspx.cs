@@ -55,7 +55,7 @@ namespace news
 			this.MenuLoad();
 			XmlDocument xmldoc = new XmlDocument();
 			xmldoc.Load(Server.MapPath("config/about.xml"));
-			AboutTxt = xmldoc.GetElementsByTagName("about").Item(0).FirstChild.InnerText.ToString();
+			AboutTxt = xmldoc.GetElementsByTagName("about").Item(0).FirstChild.InnerText;
 			this.Dispose();
 		}
 		private void BasicInfo()

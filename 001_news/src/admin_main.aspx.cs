@@ -132,8 +132,8 @@ namespace news
 			PrStart  = GetPrStart(); //进程运行时间
 			AspNetN  = GetAspNetN(); //进程内存使用量
 			AspNetCpu = GetAspNetCpu();  //进程CPU使用时间
-			ServerSessions        = Session.Contents.Count.ToString().ToString(); //Session个数
-			ServerApp        = Application.Contents.Count.ToString().ToString();    //Application个数
+			ServerSessions        = Session.Contents.Count.ToString(); //Session个数
+			ServerApp        = Application.Contents.Count.ToString();    //Application个数
 			ServerCache      = Cache.Count.ToString();  //Cache个数
 			ServerFso    = Check("Scripting.FileSystemObject");               //FSO版本
 			ServerTimeOut   = Server.ScriptTimeout.ToString() + "秒"; //访问时限

@@ -56,7 +56,7 @@ namespace news
 					case "close":
 						XmlDocument xmldoc = new XmlDocument();
 						xmldoc.Load(Server.MapPath("config/conf.config"));
-						RunError = xmldoc.GetElementsByTagName("message").Item(0).FirstChild.InnerText.ToString();
+						RunError = xmldoc.GetElementsByTagName("message").Item(0).FirstChild.InnerText;
 						break;
 					case "dataload":
 						RunError = "数据读取错误。";

@@ -137,12 +137,12 @@ namespace news
 					switch(KeepLoginDrop.SelectedValue)
 					{
 						case "1":
-							Response.Cookies["MemberName"].Expires = DateTime.Now.AddDays(1.0);
-							Response.Cookies["MemberPass"].Expires = DateTime.Now.AddDays(1.0);
+							Response.Cookies["MemberName"].Expires = DateTime.Now.AddDays(1);
+							Response.Cookies["MemberPass"].Expires = DateTime.Now.AddDays(1);
 							break;
 						case "2":
-							Response.Cookies["MemberName"].Expires = DateTime.Now.AddDays(7.0);
-							Response.Cookies["MemberPass"].Expires = DateTime.Now.AddDays(7.0);
+							Response.Cookies["MemberName"].Expires = DateTime.Now.AddDays(7);
+							Response.Cookies["MemberPass"].Expires = DateTime.Now.AddDays(7);
 							break;
 						case "3":
 							Response.Cookies["MemberName"].Expires = DateTime.Now.AddMonths(1);

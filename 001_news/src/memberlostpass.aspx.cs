@@ -172,7 +172,7 @@ namespace news
 			dr=cmd.ExecuteReader();
 			if(dr.Read())
 			{
-				if (dr.GetString(0).ToString()==TxtFormat.InSingleLine(AnswerTxt.Text))
+				if (dr.GetString(0)==TxtFormat.InSingleLine(AnswerTxt.Text))
 				{
 					this.QuestionPan.Visible=false;
 					this.NewPassPan.Visible=true;

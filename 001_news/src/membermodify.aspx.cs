@@ -274,7 +274,7 @@ namespace news
 			dr=cmd.ExecuteReader();
 			if (dr.Read())
 			{
-				if (dr.GetString(0).ToString()==EmailTxt.Text)
+				if (dr.GetString(0)==EmailTxt.Text)
 				{
 					EmailTxt.Text="邮箱已被别人使用";
 				}

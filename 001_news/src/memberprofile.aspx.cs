@@ -181,7 +181,7 @@ namespace news
 						{
 							Pagination.Text+="<font color=gray>["+i+"]</font>&nbsp;";
 						}
-						else if(i>=1 & i<=ps.PageCount)
+						else if(i>=1 && i<=ps.PageCount)
 						{
 							Pagination.Text+="<a href='memberprofile.aspx?id="+System.Convert.ToInt32(this.Request.QueryString["id"])+"&page="+i+"'>["+i+"]</a>&nbsp;";
 						}

@@ -347,12 +347,12 @@ namespace news
 
 					if(Pageddl.SelectedIndex == 0)
 					{
-						strtemp = Convert.ToString(temp.GetValue(Convert.ToInt32(Pageddl.SelectedIndex + 1)));
+						strtemp = Convert.ToString(temp.GetValue(Pageddl.SelectedIndex + 1));
 						Pageddl.SelectedIndex = Pageddl.SelectedIndex;
 					}
 					else
 					{
-						strtemp = Convert.ToString(temp.GetValue(Convert.ToInt32(Pageddl.SelectedIndex - 1)));
+						strtemp = Convert.ToString(temp.GetValue(Pageddl.SelectedIndex - 1));
 						Pageddl.SelectedIndex = Pageddl.SelectedIndex - 1;
 					}
 
@@ -395,7 +395,7 @@ namespace news
 					dr.Close();
 
 					string[] chartemp = Regex.Split(Content, "<page>");
-					string strtemp = Convert.ToString(chartemp.GetValue(Convert.ToInt32(Pageddl.SelectedIndex)));
+					string strtemp = Convert.ToString(chartemp.GetValue(Pageddl.SelectedIndex));
 					string[] strarraytemp = Regex.Split(strtemp, "<caption>");
 
 					int i;

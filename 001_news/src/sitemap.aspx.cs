@@ -145,7 +145,7 @@ namespace news
                             ImgTreeArray[Index]="<img src='images/tree_empty.gif' align='absmiddle'>";
                         }
                     }
-                    if(TreeArray[0]!=0x3000)
+                    if(TreeArray[0]!='　')
                     {
                         TreeArray[0]='│';
                         ImgTreeArray[0]="<img src='images/tree_line.gif' align='absmiddle'>";
@@ -155,7 +155,7 @@ namespace news
                 ImgTree=ImgTreeArray[0];
                 for(int Index=1;Index<TreeArray.Length-1;Index++)
                 {
-                    if(TreeArray[Index]!=0x3000)
+                    if(TreeArray[Index]!='　')
                     {
                         TreeArray[Index]='│';
                         ImgTreeArray[Index]="<img src='images/tree_line.gif' align='absmiddle'>";

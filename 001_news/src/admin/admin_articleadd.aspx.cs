@@ -308,12 +308,12 @@ namespace news.admin
                     cmd.ExecuteNonQuery();
                     if (Pageddl.SelectedIndex == 0)
                     {
-                        AlterPage = Convert.ToString(PageArray.GetValue(Convert.ToInt32(Pageddl.SelectedIndex + 1)));
+                        AlterPage = Convert.ToString(PageArray.GetValue(Pageddl.SelectedIndex + 1));
                         Pageddl.SelectedIndex = Pageddl.SelectedIndex;
                     }
                     else
                     {
-                        AlterPage = Convert.ToString(PageArray.GetValue(Convert.ToInt32(Pageddl.SelectedIndex - 1)));
+                        AlterPage = Convert.ToString(PageArray.GetValue(Pageddl.SelectedIndex - 1));
                         Pageddl.SelectedIndex = Pageddl.SelectedIndex - 1;
                     }
                     string[] PageCaption = Regex.Split(AlterPage, "<caption>");
@@ -351,7 +351,7 @@ namespace news.admin
                 {
                     Content = dr.GetString(1);
                     string[] PageArray = Regex.Split(Content, "<page>");
-                    string AlterPage = Convert.ToString(PageArray.GetValue(Convert.ToInt32(Pageddl.SelectedIndex)));
+                    string AlterPage = Convert.ToString(PageArray.GetValue(Pageddl.SelectedIndex));
                     string[] PageCaption = Regex.Split(AlterPage, "<caption>");
                     if (Convert.ToInt32(this.ViewState["Page"]) == 0)
                     {
@@ -394,7 +394,7 @@ namespace news.admin
 
         private void ArticleAddBtn_Click(object sender, System.EventArgs e)
         {
-            if (Convert.ToInt32(aClassddl.SelectedIndex) > 0)
+            if (aClassddl.SelectedIndex > 0)
             {
                 string Title, Summary, Nkey, TitleImg, AddUserName, Source, SourceUrl, Author, AuthorEmail;
                 int Classid = Convert.ToInt32(aClassddl.SelectedValue);

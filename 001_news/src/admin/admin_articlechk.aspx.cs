@@ -275,7 +275,7 @@ namespace news.admin
 				char[] one = new char[Treedepth];
 				if (Tree=="└")
 				{
-					one[0] = Convert.ToChar("　");
+					one[0] = '　';
 				}
 				else
 				{
@@ -283,31 +283,31 @@ namespace news.admin
 					{
 						if(Tree.Substring(t,1)=="　" || Tree.Substring(t,1)=="└")
 						{
-							one[t] = Convert.ToChar("　");
+							one[t] = '　';
 						}
 					}
-					if(one[0]!=Convert.ToChar("　"))
+					if(one[0]!='　')
 					{
-						one[0] = Convert.ToChar("│");
+						one[0] = '│';
 					}
 				}
 				Tree = Convert.ToString(one[0]);
 				for(int j=1;j<one.Length-1;j++)
 				{
-					if(one[j]!=Convert.ToChar("　"))
+					if(one[j]!='　')
 					{
-						one[j] = Convert.ToChar("│");
+						one[j] = '│';
 					}
 					Tree += one[j];
 				}
 				if(!LastNode)
 				{
-					one[one.Length-1] = Convert.ToChar("├");
+					one[one.Length-1] = '├';
 					Tree += one[one.Length-1];
 				}
 				else
 				{
-					one[one.Length-1] = Convert.ToChar("└");
+					one[one.Length-1] = '└';
 					Tree += one[one.Length-1];
 				}
 			}

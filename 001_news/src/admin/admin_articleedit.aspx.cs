@@ -359,12 +359,12 @@ namespace news.admin
 					string strarr2;
 					if(Pageddl.SelectedIndex==0)
 					{
-						strarr2=Convert.ToString(strarr.GetValue(Convert.ToInt32(Pageddl.SelectedIndex+1)));
+						strarr2=Convert.ToString(strarr.GetValue(Pageddl.SelectedIndex+1));
 						Pageddl.SelectedIndex=Pageddl.SelectedIndex;
 					}
 					else
 					{
-						strarr2=Convert.ToString(strarr.GetValue(Convert.ToInt32(Pageddl.SelectedIndex-1)));
+						strarr2=Convert.ToString(strarr.GetValue(Pageddl.SelectedIndex-1));
 						Pageddl.SelectedIndex=Pageddl.SelectedIndex-1;
 					}
 					string[] strarr3=Regex.Split(strarr2,"<caption>");
@@ -404,7 +404,7 @@ namespace news.admin
 					Content=dr.GetString(0);
 					dr.Close();
 					string[] strarr=Regex.Split(Content,"<page>");
-					string strarr2=Convert.ToString(strarr.GetValue(Convert.ToInt32(Pageddl.SelectedIndex)));
+					string strarr2=Convert.ToString(strarr.GetValue(Pageddl.SelectedIndex));
 					string[] strarr3=Regex.Split(strarr2,"<caption>");
 					if(Convert.ToInt32(ViewState["Page"])==0)
 						Content=TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","");
@@ -431,7 +431,7 @@ namespace news.admin
 
 		private void ArticleBtn_Click(object sender, System.EventArgs e)
 		{
-			if(Convert.ToInt32(aClassddl.SelectedIndex)>0)
+			if(aClassddl.SelectedIndex>0)
 			{
 			int Classid=Convert.ToInt32(aClassddl.SelectedValue);
 			string Title="'"+TxtFormat.InSingleLine(TitleTxt.Text)+"'";

@@ -158,7 +158,7 @@ namespace news.admin
 							imgstr[i]="<img src='../images/tree_empty.gif' border='0' align='absmiddle'>";
 						}
 					}
-					if(Tress[0]!=12288)
+					if(Tress[0]!='　')
 					{
 						Tress[0]='│';			
 						imgstr[0]="<img src='../images/tree_line.gif' border='0' align='absmiddle'>";
@@ -170,7 +170,7 @@ namespace news.admin
 
 				for(int i=1;i<Tress.Length-1;i++)
 				{
-					if(Tress[i]!=12288)
+					if(Tress[i]!='　')
 					{
 						Tress[i]='│';
 						imgstr[i]="<img src='../images/tree_line.gif' border='0' align='absmiddle'>";

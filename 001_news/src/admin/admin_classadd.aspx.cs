@@ -143,14 +143,14 @@ namespace news.admin
 						if(Tree.Substring(i,1)=="　" || Tree.Substring(i,1)=="└")
 							Tress[i]='　';			
 					}
-					if(Tress[0]!=12288)
+					if(Tress[0]!='　')
 						Tress[0]='│';
 				}
 
 				Tree=Convert.ToString(Tress[0]);
 				for(int i=1;i<Tress.Length-1;i++)
 				{
-					if(Tress[i]!=12288)
+					if(Tress[i]!='　')
 						Tress[i]='│';
 					Tree=Tree+Tress[i];
 				}

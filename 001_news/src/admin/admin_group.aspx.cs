@@ -154,7 +154,7 @@ namespace news.admin
 				}
 
 				//10页为一套
-				for (int i=(int)(page/10)*10;i<(int)(page/10)*10+10;i++)
+				for (int i=(page/10)*10;i<(page/10)*10+10;i++)
 				{
 					if (i==page)
 					{
@@ -187,7 +187,7 @@ namespace news.admin
 		private void GroupGrid_ItemCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
 			//取得操作的分组编号
-			int Groupid=Convert.ToInt32(GroupGrid.DataKeys[(int)(e.Item.ItemIndex)]);
+			int Groupid=Convert.ToInt32(GroupGrid.DataKeys[e.Item.ItemIndex]);
 
 			//会员分组的删除
 			if (e.CommandName=="Delete" && Groupid>1)
