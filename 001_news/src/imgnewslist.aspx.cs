@@ -159,40 +159,40 @@ namespace news
 			objPds.DataSource = ds.Tables["Article"].DefaultView;
 			objPds.AllowPaging = true;
 			objPds.PageSize = 20;
-			int PagesCount;
+			int CurPage;
 			//页面判断
 			if (Convert.ToInt32(Request.QueryString["page"])<=1) 
-				PagesCount = 1;//页码从小于1时进入第1页
+				CurPage = 1;//页码从小于1时进入第1页
 			else
 			{   
-				PagesCount = Convert.ToInt32(Request.QueryString["page"]);
+				CurPage = Convert.ToInt32(Request.QueryString["page"]);
 				lnkFirst.NavigateUrl = "imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page=1";
-				lnkPrev.NavigateUrl = "imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page="+(PagesCount-1);
+				lnkPrev.NavigateUrl = "imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page="+(CurPage-1);
 			}
-			if (PagesCount >= objPds.PageCount) 
+			if (CurPage >= objPds.PageCount) 
 			{
 				//页码大于总页数时，进入最后页
 				objPds.CurrentPageIndex = objPds.PageCount -1;
-				PagesCount = objPds.PageCount;
+				CurPage = objPds.PageCount;
 			}
 			else
 			{
-				lnkNext.NavigateUrl = "imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page="+(PagesCount+1);   
+				lnkNext.NavigateUrl = "imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page="+(CurPage+1);   
 				lnkLast.NavigateUrl = "imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page="+objPds.PageCount;   
 			}
-			objPds.CurrentPageIndex = PagesCount-1;
+			objPds.CurrentPageIndex = CurPage-1;
 			//页面集作成
 			if (objPds.PageCount > 1)
 			{
-				if (PagesCount > 9) Pagination.Text = "<a href='imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page=1'>[1...]</a>&nbsp;";
-				for(int i=(PagesCount/10*10);i<PagesCount/10*10+10;i++)
+				if (CurPage > 9) Pagination.Text = "<a href='imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page=1'>[1...]</a>&nbsp;";
+				for(int i=(CurPage/10*10);i<CurPage/10*10+10;i++)
 				{    
-					if (i==PagesCount)
+					if (i==CurPage)
 						Pagination.Text += "<font color=gray>[" + i + "]</font>&nbsp;";
 					else if ((i>=1) && (i<=objPds.PageCount))
 						Pagination.Text += "<a href='imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page=" + i + "'>[" + i + "]</a>&nbsp;";    
 				}
-				if (PagesCount<(objPds.PageCount - objPds.PageCount%10))
+				if (CurPage<(objPds.PageCount - objPds.PageCount%10))
 					Pagination.Text += "<a href='imgnewslist.aspx?cid="+Request.QueryString["cid"]+"&page=" + objPds.PageCount + "'>[..." + objPds.PageCount + "]</a>&nbsp;";    
 				Pagination.Text += "&nbsp;共" + objPds.PageCount + "页";
 			}

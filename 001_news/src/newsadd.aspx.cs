@@ -161,37 +161,37 @@ namespace news
 			}
 			else
 			{
-				char[] table = new char[Treedepth];
+				char[] chartree = new char[Treedepth];
 				if(Tree == "└")
 				{
-					table[0] = '\u3000';
+					chartree[0] = '\u3000';
 				}
 				else
 				{
-					for(int i=0; i<table.Length-1; i++)
+					for(int i=0; i<chartree.Length-1; i++)
 					{
-						if(Tree.Substring(i,1)=="　" || Tree.Substring(i,1)=="└") table[i] = '\u3000';
+						if(Tree.Substring(i,1)=="　" || Tree.Substring(i,1)=="└") chartree[i] = '\u3000';
 					}
-					if(table[0]!='\u3000') table[0] = '│';
+					if(chartree[0]!='\u3000') chartree[0] = '│';
 				}
 
-				Tree = Convert.ToString(table[0]);
+				Tree = Convert.ToString(chartree[0]);
 
-				for(int i=1; i<table.Length-1; i++)
+				for(int i=1; i<chartree.Length-1; i++)
 				{
-					if(table[i]!='\u3000') table[i] = '│';
-					Tree = Tree + table[i];
+					if(chartree[i]!='\u3000') chartree[i] = '│';
+					Tree = Tree + chartree[i];
 				}
 				
 				if(!LastNode)
 				{
-					table[table.Length-1] = '├';
-					Tree = Tree + table[table.Length-1];
+					chartree[chartree.Length-1] = '├';
+					Tree = Tree + chartree[chartree.Length-1];
 				}
 				else
 				{
-					table[table.Length-1] = '└';
-					Tree = Tree + table[table.Length-1];
+					chartree[chartree.Length-1] = '└';
+					Tree = Tree + chartree[chartree.Length-1];
 				}
 			}
 			return Tree;
@@ -216,8 +216,8 @@ namespace news
 			myconf.Dispose();
 
 			CopyRight.Visible = true;
-			CopyRightInfo CopyRightString = new CopyRightInfo();
-			CopyRight.Text = CopyRightString.CopyRight();
+			CopyRightInfo ObjCopyRight = new CopyRightInfo();
+			CopyRight.Text = ObjCopyRight.CopyRight();
 		}
 
 		private void MenuLoad()

@@ -203,12 +203,12 @@ namespace news
                                 if(page>9)
                                     Pagination+="<a href='shownews.aspx?newsid="+Articleid+"&Page=1'>[1...]</a>&nbsp;";
                             }
-                            for(int pagecount=(page/10)*10;pagecount<((page/10)*10+10);pagecount++)
+                            for(int i=(page/10)*10;i<((page/10)*10+10);i++)
                             {
-                                if(pagecount==page)
-                                    Pagination+="<font color=gray>["+pagecount+"]</font>&nbsp;";
-                                else if(pagecount>=1&&pagecount<=BodyCode.Length)
-                                    Pagination+="<a href='shownews.aspx?newsid="+Articleid+"&Page="+pagecount+"'>["+pagecount+"]</a>&nbsp;";
+                                if(i==page)
+                                    Pagination+="<font color=gray>["+i+"]</font>&nbsp;";
+                                else if(i>=1&&i<=BodyCode.Length)
+                                    Pagination+="<a href='shownews.aspx?newsid="+Articleid+"&Page="+i+"'>["+i+"]</a>&nbsp;";
                             }
                             if(page<BodyCode.Length)
                             {
@@ -330,11 +330,11 @@ namespace news
         {
             if(Cache["MainMenu"]==null||Cache["PopMenu"]==null)//如果有一个是空的，就重新创建
             {
-                NavMenu clas=new NavMenu();
-                clas.PopMenu();
-                Cache["MainMenu"]=clas.ds.Tables["MainMenu"];					
-                Cache["PopMenu"]=clas.ChildMenu;
-                clas.ds.Dispose();//释放数据集对象
+                NavMenu menu=new NavMenu();
+                menu.PopMenu();
+                Cache["MainMenu"]=menu.ds.Tables["MainMenu"];					
+                Cache["PopMenu"]=menu.ChildMenu;
+                menu.ds.Dispose();//释放数据集对象
             }
             DataTable mainmenu=(DataTable)Cache["MainMenu"];
             jsSortNav=Cache["PopMenu"].ToString();

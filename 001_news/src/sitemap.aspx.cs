@@ -213,11 +213,11 @@ namespace news
         {
             if(Cache["MainMenu"]==null||Cache["PopMenu"]==null)
             {
-                NavMenu clas=new NavMenu();
-                clas.PopMenu();
-                Cache["MainMenu"]=clas.ds.Tables["MainMenu"];					
-                Cache["PopMenu"]=clas.ChildMenu;
-                clas.ds.Dispose();
+                NavMenu menu=new NavMenu();
+                menu.PopMenu();
+                Cache["MainMenu"]=menu.ds.Tables["MainMenu"];					
+                Cache["PopMenu"]=menu.ChildMenu;
+                menu.ds.Dispose();
             }
             DataTable mainmenu=(DataTable)Cache["MainMenu"];
             jsSortNav=Cache["PopMenu"].ToString();

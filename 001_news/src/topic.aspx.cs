@@ -153,12 +153,12 @@ namespace news
 				// 从数据表中检索数据并填充到DataSet对象中
 				da.Fill(ds, "Article");
 			
-				DataColumn updatedTopicid = ds.Tables["Topic"].Columns["Topicid"];
-				DataColumn updatedNameid = ds.Tables["Article"].Columns["Topicid"];
+				DataColumn parent = ds.Tables["Topic"].Columns["Topicid"];
+				DataColumn child = ds.Tables["Article"].Columns["Topicid"];
 			
 				//定义了Relation对象，来表示两个表对应列之间的关系，两个表之间建立了主从关系。
 				//这种关系和数据库中的一对多关系类似。
-				ds.Relations.Add("Relation_Article", updatedTopicid, updatedNameid);
+				ds.Relations.Add("Relation_Article", parent, child);
 
 
 				//-------------------------------------------------
@@ -328,7 +328,7 @@ namespace news
         }
         protected string Format(string instr, int x, DateTime dt, bool hl)
         {
-            TimeSpan nowTime = DateTime.Now - dt;
+            TimeSpan ts = DateTime.Now - dt;
             
             //设置字符串截取
             instr = TxtFormat.OutString(instr, x, true);
@@ -340,13 +340,13 @@ namespace news
 
             // Marks are by age: under 1 hour gets new1, under 12 hours new2, and under 24 hours
             // new3. A future date gives a negative span and still counts as under a day.
-            if (nowTime.Days < 1)
+            if (ts.Days < 1)
             {
-                if (nowTime.Hours == 0)
+                if (ts.Hours == 0)
                 {
                     instr = instr + "<img src='images/new1.gif' align='absmiddle' border='0'>";
                 }
-                else if (nowTime.Hours < 12)
+                else if (ts.Hours < 12)
                 {
                     instr = instr + "<img src='images/new2.gif' align='absmiddle' border='0'>";
                 }

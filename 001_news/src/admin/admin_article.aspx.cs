@@ -104,18 +104,18 @@ namespace news.admin
 
 		private void DataLoad()
 		{
-			string page="",currentpage="";
+			string cidquery="",keywordquery="";
 			string keyword=null;
 			if(Convert.ToInt32(Request.QueryString["cid"])>0)
 			{
 				strsql="Select Articleid,Classid,Title,DateTime,ImgNews From Article Where Classid=" + Convert.ToInt32(Request.QueryString["cid"]) + " Order By Articleid Desc";
-				page="&cid="+Request.QueryString["cid"];
+				cidquery="&cid="+Request.QueryString["cid"];
 			}
 			else if(Request.QueryString["keyword"]!=null && Request.QueryString["keyword"]!="")
 			{
 				strsql="Select Articleid,Classid,Title,DateTime,ImgNews From Article Where Title Like ? Order By Articleid Desc";
 				keyword="%" + TxtFormat.InSingleLine(Request.QueryString["keyword"]).Replace(" ","%") + "%";
-				currentpage="&keyword=" + Server.UrlEncode(Request.QueryString["keyword"]);
+				keywordquery="&keyword=" + Server.UrlEncode(Request.QueryString["keyword"]);
 			}
 			else
 			{
@@ -166,8 +166,8 @@ namespace news.admin
 			else
 			{
 				CurPage=Convert.ToInt32(Request.QueryString["page"]);
-				lnkFirst.NavigateUrl="admin_article.aspx?page=1" + page + currentpage;
-				lnkPrev.NavigateUrl="admin_article.aspx?page=" + (CurPage-1) + page + currentpage;
+				lnkFirst.NavigateUrl="admin_article.aspx?page=1" + cidquery + keywordquery;
+				lnkPrev.NavigateUrl="admin_article.aspx?page=" + (CurPage-1) + cidquery + keywordquery;
 			}
 			if(CurPage>=objPDS.PageCount)
 			{
@@ -176,8 +176,8 @@ namespace news.admin
 			}
 			else
 			{
-				lnkNext.NavigateUrl="admin_article.aspx?page=" + (CurPage+1) + page + currentpage;
-				lnkLast.NavigateUrl="admin_article.aspx?page=" + objPDS.PageCount + page + currentpage;
+				lnkNext.NavigateUrl="admin_article.aspx?page=" + (CurPage+1) + cidquery + keywordquery;
+				lnkLast.NavigateUrl="admin_article.aspx?page=" + objPDS.PageCount + cidquery + keywordquery;
 			}
 			objPDS.CurrentPageIndex=CurPage-1;
 
@@ -187,7 +187,7 @@ namespace news.admin
 				// 如果当前页大于9,则需要加第1页的链接
 				if(CurPage>9)
 				{
-					Pagination.Text=Pagination.Text + "<a href='admin_article.aspx?page=" + 1 + page + currentpage + "'>[1...]</a>&nbsp;";
+					Pagination.Text=Pagination.Text + "<a href='admin_article.aspx?page=" + 1 + cidquery + keywordquery + "'>[1...]</a>&nbsp;";
 				}
 				// 每10页设置页码begin
 				for(pg=(CurPage/10)*10;pg<(CurPage/10)*10+10;pg++)
@@ -198,14 +198,14 @@ namespace news.admin
 					}
 					else if(pg>=1 && pg<=objPDS.PageCount)
 					{
-						Pagination.Text=Pagination.Text + "<a href='admin_article.aspx?page=" + pg + page + currentpage + "'>["+pg+"]</a>&nbsp;";
+						Pagination.Text=Pagination.Text + "<a href='admin_article.aspx?page=" + pg + cidquery + keywordquery + "'>["+pg+"]</a>&nbsp;";
 					}
 				}
 				// 每10页设置页码end
 				// 如果显示的页码小于总页码-10,则需要加后面的总页码
 				if(CurPage<objPDS.PageCount-objPDS.PageCount%10)
 				{
-					Pagination.Text=Pagination.Text + "<a href='admin_article.aspx?page=" + objPDS.PageCount + page + currentpage + "'>[..." + objPDS.PageCount + "]</a>&nbsp;";
+					Pagination.Text=Pagination.Text + "<a href='admin_article.aspx?page=" + objPDS.PageCount + cidquery + keywordquery + "'>[..." + objPDS.PageCount + "]</a>&nbsp;";
 				}
 				Pagination.Text=Pagination.Text + "&nbsp;共" + objPDS.PageCount + "页";
 			}

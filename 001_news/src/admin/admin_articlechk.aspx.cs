@@ -113,8 +113,8 @@ namespace news.admin
 		
 		private void DataLoad()
 		{
-			string aqs1="";
-			string aqs2="";
+			string cidquery="";
+			string keywordquery="";
 			string keyword=null;
 			// 根据条件选择新闻
 			if (Convert.ToInt32(Request.QueryString["cid"])>0)
@@ -122,7 +122,7 @@ namespace news.admin
 				strsql = "Select Articleid,Classid,Title,DateTime,ImgNews From Article_nc"
 					+ " Where Classid=" + Convert.ToInt32(Request.QueryString["cid"])
 					+ " Order By Articleid Desc";
-				aqs1 = "&cid=" + Request.QueryString["cid"];
+				cidquery = "&cid=" + Request.QueryString["cid"];
 			}
 			else if (Request.QueryString["keyword"]!=null && Request.QueryString["keyword"]!="")
 			{
@@ -131,7 +131,7 @@ namespace news.admin
 				strsql = "Select Articleid,Classid,Title,DateTime,ImgNews From Article_nc"
 					+ " Where Title Like ?"
 					+ " Order By Articleid Desc";
-				aqs2 = "&keyword=" + Server.UrlEncode(Request.QueryString["keyword"]);;
+				keywordquery = "&keyword=" + Server.UrlEncode(Request.QueryString["keyword"]);;
 			}
 			else
 			{
@@ -182,8 +182,8 @@ namespace news.admin
 			else
 			{
 				page = Convert.ToInt32(Request.QueryString["page"]);
-				lnkFirst.NavigateUrl = "admin_articlechk.aspx?page=1" + aqs1 + aqs2;
-				lnkPrev.NavigateUrl = "admin_articlechk.aspx?page=" + (page - 1) + aqs1 + aqs2;
+				lnkFirst.NavigateUrl = "admin_articlechk.aspx?page=1" + cidquery + keywordquery;
+				lnkPrev.NavigateUrl = "admin_articlechk.aspx?page=" + (page - 1) + cidquery + keywordquery;
 			}
 			// Clamps a page past the end to the last page; Next and Last links are left unset
 			// there.
@@ -194,8 +194,8 @@ namespace news.admin
 			}
 			else
 			{
-				lnkNext.NavigateUrl = "admin_articlechk.aspx?page=" + (page + 1) + aqs1 + aqs2;
-				lnkLast.NavigateUrl = "admin_articlechk.aspx?page=" + objPage.PageCount + aqs1 + aqs2;
+				lnkNext.NavigateUrl = "admin_articlechk.aspx?page=" + (page + 1) + cidquery + keywordquery;
+				lnkLast.NavigateUrl = "admin_articlechk.aspx?page=" + objPage.PageCount + cidquery + keywordquery;
 			}
 			// CurrentPageIndex is zero-based, so page 3 is index 2.
 			objPage.CurrentPageIndex = page - 1;
@@ -205,7 +205,7 @@ namespace news.admin
 			{
 				if(page>9)
 				{
-					Pagination.Text+="<a href='admin_articlechk.aspx?page=1"+aqs1+aqs2+"'>[1...]</a>&nbsp;";
+					Pagination.Text+="<a href='admin_articlechk.aspx?page=1"+cidquery+keywordquery+"'>[1...]</a>&nbsp;";
 				}
 				// Shows a block of ten numbers around the current page; page 23 gives 20 to 29.
 				// Page 0 is skipped by the range check below.
@@ -217,14 +217,14 @@ namespace news.admin
 					}
 					else if(i>=1 && i <= objPage.PageCount)
 					{
-						Pagination.Text+="<a href='admin_articlechk.aspx?page="+i+aqs1+aqs2+"'>["+i+"]</a>&nbsp;"; 
+						Pagination.Text+="<a href='admin_articlechk.aspx?page="+i+cidquery+keywordquery+"'>["+i+"]</a>&nbsp;"; 
 					}
 				}
 				// The "last" link appears unless the page is in the final partial block; with 37
 				// pages it shows for pages below 30.
 				if(page<objPage.PageCount-objPage.PageCount%10)
 				{
-					Pagination.Text+="<a href='admin_articlechk.aspx?page="+objPage.PageCount+aqs1+aqs2+"'>[..."+objPage.PageCount+"]</a>&nbsp;";
+					Pagination.Text+="<a href='admin_articlechk.aspx?page="+objPage.PageCount+cidquery+keywordquery+"'>[..."+objPage.PageCount+"]</a>&nbsp;";
 				}
 				Pagination.Text+="&nbsp;共"+objPage.PageCount+"页";
 			}
@@ -272,43 +272,43 @@ namespace news.admin
 			}
 			else
 			{
-				char[] one = new char[Treedepth];
+				char[] chartree = new char[Treedepth];
 				if (Tree=="└")
 				{
-					one[0] = '　';
+					chartree[0] = '　';
 				}
 				else
 				{
-					for(int t=0;t<one.Length-1;t++)
+					for(int t=0;t<chartree.Length-1;t++)
 					{
 						if(Tree.Substring(t,1)=="　" || Tree.Substring(t,1)=="└")
 						{
-							one[t] = '　';
+							chartree[t] = '　';
 						}
 					}
-					if(one[0]!='　')
+					if(chartree[0]!='　')
 					{
-						one[0] = '│';
+						chartree[0] = '│';
 					}
 				}
-				Tree = Convert.ToString(one[0]);
-				for(int j=1;j<one.Length-1;j++)
+				Tree = Convert.ToString(chartree[0]);
+				for(int j=1;j<chartree.Length-1;j++)
 				{
-					if(one[j]!='　')
+					if(chartree[j]!='　')
 					{
-						one[j] = '│';
+						chartree[j] = '│';
 					}
-					Tree += one[j];
+					Tree += chartree[j];
 				}
 				if(!LastNode)
 				{
-					one[one.Length-1] = '├';
-					Tree += one[one.Length-1];
+					chartree[chartree.Length-1] = '├';
+					Tree += chartree[chartree.Length-1];
 				}
 				else
 				{
-					one[one.Length-1] = '└';
-					Tree += one[one.Length-1];
+					chartree[chartree.Length-1] = '└';
+					Tree += chartree[chartree.Length-1];
 				}
 			}
 			return Tree;

@@ -90,25 +90,25 @@ namespace news.admin
 			{
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+Server.MapPath("../"+System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				bool flag=false;
+				bool rights=false;
 				strsql="Select Article From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
 				cmd= new OleDbCommand(strsql,myconn);
 				myconn.Open();
 				dr=cmd.ExecuteReader();
 				if(dr.Read())
 				{
-					flag=Convert.ToBoolean(dr.GetValue(0));
+					rights=Convert.ToBoolean(dr.GetValue(0));
 				}
 				dr.Close();
 				myconn.Close();
 				if(!Page.IsPostBack)
 				{
-					if(flag)
+					if(rights)
 						DataLoad();
 					else
 						Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
 				}
-				else if(!flag)
+				else if(!rights)
 				{
 					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
 					Response.End();
@@ -142,8 +142,8 @@ namespace news.admin
 					}
 					else
 					{
-						ListItem tp2 = new ListItem("└" + ds.Tables["Topic"].Rows[i]["Topic"].ToString(),ds.Tables["Topic"].Rows[i]["Topicid"].ToString());
-						Topicddl.Items.Add(tp2);
+						ListItem tp = new ListItem("└" + ds.Tables["Topic"].Rows[i]["Topic"].ToString(),ds.Tables["Topic"].Rows[i]["Topicid"].ToString());
+						Topicddl.Items.Add(tp);
 					}
 				}
 				if(Convert.ToBoolean(Request.QueryString["nc"]))
@@ -196,12 +196,12 @@ namespace news.admin
 						ReMarkChk.Checked=Convert.ToBoolean(dr.GetValue(19));
 					}
 					dr.Close();
-					string[] strarr=Regex.Split(Content,"<page>");
-					string strarr2=Convert.ToString(strarr.GetValue(0));
-					string[] strarr3=Regex.Split(strarr2,"<caption>");
-					PageTxt.Text=strarr3.GetValue(0).ToString();
-					PageContent.Text=strarr3.GetValue(1).ToString();
-					for(int i=2;i<=strarr.Length;i++)
+					string[] PageArray=Regex.Split(Content,"<page>");
+					string AlterPage=Convert.ToString(PageArray.GetValue(0));
+					string[] PageCaption=Regex.Split(AlterPage,"<caption>");
+					PageTxt.Text=PageCaption.GetValue(0).ToString();
+					PageContent.Text=PageCaption.GetValue(1).ToString();
+					for(int i=2;i<=PageArray.Length;i++)
 						Pageddl.Items.Add("第"+i+"页");
 					Content="'"+Content+"'";
 					strsql="Insert Into Article_temp (Content) Values("+Content+")";
@@ -304,17 +304,17 @@ namespace news.admin
 			{
 				Content=dr.GetString(0);
 				dr.Close();
-				string[] strarr=Regex.Split(Content,"<page>");
+				string[] PageArray=Regex.Split(Content,"<page>");
 				if(Convert.ToInt32(ViewState["Page"])==0)
 					Content=TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","")+"<page><caption>";
 				for(int i=0;i<Pageddl.Items.Count;i++)
 				{
 					if(i==0 && Convert.ToInt32(ViewState["Page"])!=0)
-						Content=strarr.GetValue(i).ToString();
+						Content=PageArray.GetValue(i).ToString();
 					else if(i==Convert.ToInt32(ViewState["Page"]) && i!=0)
 						Content=Content+"<page>"+TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","")+"<page><caption>";
 					else if(i>0)
-						Content=Content+"<page>"+strarr.GetValue(i).ToString();
+						Content=Content+"<page>"+PageArray.GetValue(i).ToString();
 				}
 				Content="'"+Content+"'";
 				strsql="Update Article_temp Set Content="+Content+" Where Articleid="+Convert.ToInt32(ViewState["Aid"]);
@@ -342,13 +342,13 @@ namespace news.admin
 				{
 					Content=dr.GetString(0);
 					dr.Close();
-					string[] strarr=Regex.Split(Content,"<page>");
+					string[] PageArray=Regex.Split(Content,"<page>");
 					for(int i=0;i<Pageddl.Items.Count;i++)
 					{
 						if(i==0 && Pageddl.SelectedIndex!=0)
-							Content=strarr.GetValue(i).ToString();
+							Content=PageArray.GetValue(i).ToString();
 						else if(i>0 && (Pageddl.SelectedIndex)!=i)
-							Content=Content+"<page>"+strarr.GetValue(i).ToString();
+							Content=Content+"<page>"+PageArray.GetValue(i).ToString();
 						else
 							Content+="";
 					}
@@ -356,20 +356,20 @@ namespace news.admin
 					strsql="Update Article_temp Set Content="+Content+" Where Articleid="+Convert.ToInt32(ViewState["Aid"]);
 					cmd=new OleDbCommand(strsql,myconn);
 					cmd.ExecuteNonQuery();
-					string strarr2;
+					string AlterPage;
 					if(Pageddl.SelectedIndex==0)
 					{
-						strarr2=Convert.ToString(strarr.GetValue(Pageddl.SelectedIndex+1));
+						AlterPage=Convert.ToString(PageArray.GetValue(Pageddl.SelectedIndex+1));
 						Pageddl.SelectedIndex=Pageddl.SelectedIndex;
 					}
 					else
 					{
-						strarr2=Convert.ToString(strarr.GetValue(Pageddl.SelectedIndex-1));
+						AlterPage=Convert.ToString(PageArray.GetValue(Pageddl.SelectedIndex-1));
 						Pageddl.SelectedIndex=Pageddl.SelectedIndex-1;
 					}
-					string[] strarr3=Regex.Split(strarr2,"<caption>");
-					PageTxt.Text=strarr3.GetValue(0).ToString();
-					PageContent.Text=strarr3.GetValue(1).ToString();
+					string[] PageCaption=Regex.Split(AlterPage,"<caption>");
+					PageTxt.Text=PageCaption.GetValue(0).ToString();
+					PageContent.Text=PageCaption.GetValue(1).ToString();
 				}
 				myconn.Close();
 				Pageddl.Items.RemoveAt(Pageddl.Items.Count-1);
@@ -403,26 +403,26 @@ namespace news.admin
 				{
 					Content=dr.GetString(0);
 					dr.Close();
-					string[] strarr=Regex.Split(Content,"<page>");
-					string strarr2=Convert.ToString(strarr.GetValue(Pageddl.SelectedIndex));
-					string[] strarr3=Regex.Split(strarr2,"<caption>");
+					string[] PageArray=Regex.Split(Content,"<page>");
+					string AlterPage=Convert.ToString(PageArray.GetValue(Pageddl.SelectedIndex));
+					string[] PageCaption=Regex.Split(AlterPage,"<caption>");
 					if(Convert.ToInt32(ViewState["Page"])==0)
 						Content=TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","");
 					for(int i=0;i<Pageddl.Items.Count;i++)
 					{
 						if(i==0 && Convert.ToInt32(ViewState["Page"])!=0)
-							Content=strarr.GetValue(i).ToString();
+							Content=PageArray.GetValue(i).ToString();
 						else if(i==Convert.ToInt32(ViewState["Page"]) && i!=0)
 							Content=Content+"<page>"+TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","");
 						else if(i>0)
-							Content=Content+"<page>"+strarr.GetValue(i).ToString();
+							Content=Content+"<page>"+PageArray.GetValue(i).ToString();
 					}
 					Content="'"+Content+"'";
 					strsql="Update Article_temp Set Content="+Content+" Where Articleid="+Convert.ToInt32(ViewState["Aid"]);
 					cmd=new OleDbCommand(strsql,myconn);
 					cmd.ExecuteNonQuery();
-					PageTxt.Text=strarr3.GetValue(0).ToString();
-					PageContent.Text=strarr3.GetValue(1).ToString();
+					PageTxt.Text=PageCaption.GetValue(0).ToString();
+					PageContent.Text=PageCaption.GetValue(1).ToString();
 				}
 				myconn.Close();
 				ViewState["Page"]=Pageddl.SelectedIndex.ToString();
@@ -483,17 +483,17 @@ namespace news.admin
 				if(dr.Read())
 				{
 					Content=dr.GetString(0);
-					string[] strarr=Regex.Split(Content,"<page>");
+					string[] PageArray=Regex.Split(Content,"<page>");
 					if(Pageddl.SelectedIndex==0)
 						Content=TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","");
 					for(int i=0;i<Pageddl.Items.Count;i++)
 					{
 						if(i==0 && Pageddl.SelectedIndex!=0)
-							Content=strarr.GetValue(i).ToString();
+							Content=PageArray.GetValue(i).ToString();
 						else if(i==Pageddl.SelectedIndex && i!=0)
 							Content=Content+"<page>"+TxtFormat.InSingleLine(PageTxt.Text)+"<caption>"+PageContent.Text.Replace("'","");
 						else if(i>0)
-							Content=Content+"<page>"+strarr.GetValue(i).ToString();
+							Content=Content+"<page>"+PageArray.GetValue(i).ToString();
 					}
 					Content="'"+Content+"'";
 				}

@@ -65,7 +65,7 @@ namespace news.admin
 				myconn=new OleDbConnection(strconn);
 
 				#region 检查权限
-				bool m=false;
+				bool rights=false;
 				
 				strsql="Select Maintain From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
 				cmd=new OleDbCommand(strsql,myconn);
@@ -73,11 +73,11 @@ namespace news.admin
 				dr=cmd.ExecuteReader();
 				if (dr.Read())
 				{
-					m=Convert.ToBoolean(dr.GetValue(0));
+					rights=Convert.ToBoolean(dr.GetValue(0));
 				}
 				myconn.Close();
 				
-				if (m)
+				if (rights)
 				{
 					if (!this.Page.IsPostBack)
 						this.DataLoad();

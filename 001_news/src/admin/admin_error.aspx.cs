@@ -67,9 +67,9 @@ namespace news.admin
 
 			//版权载入
 			CopyRight.Visible=true;
-			CopyRightInfo TxtRead=new CopyRightInfo();
+			CopyRightInfo cpr=new CopyRightInfo();
 
-			CopyRight.Text=TxtRead.CopyRight();
+			CopyRight.Text=cpr.CopyRight();
 		}
 	}
 }

@@ -7,7 +7,7 @@ using HtmlTextFormat;
 namespace news.admin
 {
 	/// <summary>
-	/// admin_keylist 的摘要说明。
+	/// admin_key 的摘要说明。
 	/// </summary>
 	public class admin_key : System.Web.UI.Page
 	{

@@ -151,61 +151,61 @@ namespace news.admin
 			dr.Close();
 
 			string strdbadd="MemberName,MemberPass,Groupid,Email,HideEmail,QQ,ICQ,MSN,Question,Answer,Sex,Birthday,RealName,Country,Province,City,Phone,Address,Postcode,BloodType,Job,Edu,School,Remarks,Photo,Introduction";
-			object strsqladd=DBNull.Value;//qq
-			object strsqladd2=DBNull.Value;//icq
-			object strsqladd3=DBNull.Value;//msn
-			object strsqladd5=DBNull.Value;//Birthday
-			object strsqladd6=DBNull.Value;//RealName
-			object strsqladd7=DBNull.Value;//Country
-			object strsqladd8=DBNull.Value;//Province
-			object strsqladd9=DBNull.Value;//City
-			object strsqladd10=DBNull.Value;//Phone
-			object strsqladd11=DBNull.Value;//Address
-			object strsqladd12=DBNull.Value;//Postcode
-			object strsqladd13=DBNull.Value;//BloodType
-			object strsqladd14=DBNull.Value;//SchoolTxt
-			object strsqladd15=DBNull.Value;//RemarksTxt
-			object strsqladd16=DBNull.Value;//Photo
-			object strsqladd17=DBNull.Value;//Introduction
+			object QQStr=DBNull.Value;//qq
+			object IcqStr=DBNull.Value;//icq
+			object MsnStr=DBNull.Value;//msn
+			object BirthdayStr=DBNull.Value;//Birthday
+			object RealNameStr=DBNull.Value;//RealName
+			object CountryStr=DBNull.Value;//Country
+			object ProvinceStr=DBNull.Value;//Province
+			object CityStr=DBNull.Value;//City
+			object PhoneStr=DBNull.Value;//Phone
+			object AddressStr=DBNull.Value;//Address
+			object PostcodeStr=DBNull.Value;//Postcode
+			object BloodTypeStr=DBNull.Value;//BloodType
+			object SchoolStr=DBNull.Value;//SchoolTxt
+			object RemarksStr=DBNull.Value;//RemarksTxt
+			object PhotoStr=DBNull.Value;//Photo
+			object IntroductionStr=DBNull.Value;//Introduction
  
 			MemberPassTxt.Text=TxtFormat.InPassWord(MemberPassTxt.Text);
 			
 			QQTxt.Text=TxtFormat.InSingleLine(QQTxt.Text);
-			if(QQTxt.Text!=""){strsqladd=QQTxt.Text;}
+			if(QQTxt.Text!=""){QQStr=QQTxt.Text;}
 			IcqTxt.Text=TxtFormat.InSingleLine(IcqTxt.Text);
-			if(IcqTxt.Text!=""){strsqladd2=IcqTxt.Text;}
+			if(IcqTxt.Text!=""){IcqStr=IcqTxt.Text;}
 			MsnTxt.Text=TxtFormat.InSingleLine(MsnTxt.Text);
-			if(MsnTxt.Text!=""){strsqladd3=MsnTxt.Text;}
+			if(MsnTxt.Text!=""){MsnStr=MsnTxt.Text;}
 			QuestionTxt.Text=TxtFormat.InSingleLine(QuestionTxt.Text);
 			AnswerTxt.Text=TxtFormat.InSingleLine(AnswerTxt.Text);
 			DateTime Birthday;
 			if(DateTime.TryParse(BirthdayTxt.Text,out Birthday) && (DateTime.Now-Birthday).Days>0)
 			{
-				strsqladd5=Convert.ToDateTime(BirthdayTxt.Text);
+				BirthdayStr=Convert.ToDateTime(BirthdayTxt.Text);
 			}
 			RealNameTxt.Text=TxtFormat.InSingleLine(RealNameTxt.Text);
-			if(RealNameTxt.Text!=""){strsqladd6=RealNameTxt.Text;}
+			if(RealNameTxt.Text!=""){RealNameStr=RealNameTxt.Text;}
 			CountryTxt.Text=TxtFormat.InSingleLine(CountryTxt.Text);
-			if(CountryTxt.Text!=""){strsqladd7=CountryTxt.Text;}
+			if(CountryTxt.Text!=""){CountryStr=CountryTxt.Text;}
 			ProvinceTxt.Text=TxtFormat.InSingleLine(ProvinceTxt.Text);
-			if(ProvinceTxt.Text!=""){strsqladd8=ProvinceTxt.Text;}
+			if(ProvinceTxt.Text!=""){ProvinceStr=ProvinceTxt.Text;}
 			CityTxt.Text=TxtFormat.InSingleLine(CityTxt.Text);
-			if(CityTxt.Text!=""){strsqladd9=CityTxt.Text;}
+			if(CityTxt.Text!=""){CityStr=CityTxt.Text;}
 			PhoneTxt.Text=TxtFormat.InSingleLine(PhoneTxt.Text);
-			if(PhoneTxt.Text!=""){strsqladd10=PhoneTxt.Text;}
+			if(PhoneTxt.Text!=""){PhoneStr=PhoneTxt.Text;}
 			AddressTxt.Text=TxtFormat.InSingleLine(AddressTxt.Text);
-			if(AddressTxt.Text!=""){strsqladd11=AddressTxt.Text;}
+			if(AddressTxt.Text!=""){AddressStr=AddressTxt.Text;}
 			PostcodeTxt.Text=TxtFormat.InSingleLine(PostcodeTxt.Text);
-			if(PostcodeTxt.Text!=""){strsqladd12=PostcodeTxt.Text;}
-			if(BloodTypeDrop.SelectedIndex!=0){strsqladd13=BloodTypeDrop.SelectedValue;}
+			if(PostcodeTxt.Text!=""){PostcodeStr=PostcodeTxt.Text;}
+			if(BloodTypeDrop.SelectedIndex!=0){BloodTypeStr=BloodTypeDrop.SelectedValue;}
 			SchoolTxt.Text=TxtFormat.InSingleLine(SchoolTxt.Text);
-			if(SchoolTxt.Text!=""){strsqladd14=SchoolTxt.Text;}
+			if(SchoolTxt.Text!=""){SchoolStr=SchoolTxt.Text;}
 			RemarksTxt.Text=TxtFormat.InMultiLine(RemarksTxt.Text,255);
-			if(RemarksTxt.Text!=""){strsqladd15=RemarksTxt.Text;}
+			if(RemarksTxt.Text!=""){RemarksStr=RemarksTxt.Text;}
 			PhotoTxt.Text=TxtFormat.InSingleLine(PhotoTxt.Text);
-			if(PhotoTxt.Text!=""){strsqladd16=PhotoTxt.Text;}
+			if(PhotoTxt.Text!=""){PhotoStr=PhotoTxt.Text;}
 			IntroductionTxt.Text=TxtFormat.InSingleLine(IntroductionTxt.Text);
-			if(IntroductionTxt.Text!=""){strsqladd17=TxtFormat.InMultiLine(IntroductionTxt.Text,255);}
+			if(IntroductionTxt.Text!=""){IntroductionStr=TxtFormat.InMultiLine(IntroductionTxt.Text,255);}
 
 			string strsqlvalue="?,?,?,?,?,?,?,?,?,?,?,?,?,?";
 
@@ -218,27 +218,27 @@ namespace news.admin
 			cmd.Parameters.AddWithValue("?",Convert.ToInt32(GroupDrop.SelectedValue));
 			cmd.Parameters.AddWithValue("?",EmailTxt.Text);
 			cmd.Parameters.AddWithValue("?",HideEmailChk.Checked);
-			cmd.Parameters.AddWithValue("?",strsqladd);
-			cmd.Parameters.AddWithValue("?",strsqladd2);
-			cmd.Parameters.AddWithValue("?",strsqladd3);
+			cmd.Parameters.AddWithValue("?",QQStr);
+			cmd.Parameters.AddWithValue("?",IcqStr);
+			cmd.Parameters.AddWithValue("?",MsnStr);
 			cmd.Parameters.AddWithValue("?",QuestionTxt.Text);
 			cmd.Parameters.AddWithValue("?",AnswerTxt.Text);
 			cmd.Parameters.AddWithValue("?",SexRadl.SelectedValue);
-			cmd.Parameters.AddWithValue("?",strsqladd5);
-			cmd.Parameters.AddWithValue("?",strsqladd6);
-			cmd.Parameters.AddWithValue("?",strsqladd7);
-			cmd.Parameters.AddWithValue("?",strsqladd8);
-			cmd.Parameters.AddWithValue("?",strsqladd9);
-			cmd.Parameters.AddWithValue("?",strsqladd10);
-			cmd.Parameters.AddWithValue("?",strsqladd11);
-			cmd.Parameters.AddWithValue("?",strsqladd12);
-			cmd.Parameters.AddWithValue("?",strsqladd13);
+			cmd.Parameters.AddWithValue("?",BirthdayStr);
+			cmd.Parameters.AddWithValue("?",RealNameStr);
+			cmd.Parameters.AddWithValue("?",CountryStr);
+			cmd.Parameters.AddWithValue("?",ProvinceStr);
+			cmd.Parameters.AddWithValue("?",CityStr);
+			cmd.Parameters.AddWithValue("?",PhoneStr);
+			cmd.Parameters.AddWithValue("?",AddressStr);
+			cmd.Parameters.AddWithValue("?",PostcodeStr);
+			cmd.Parameters.AddWithValue("?",BloodTypeStr);
 			cmd.Parameters.AddWithValue("?",JobDrop.SelectedValue);
 			cmd.Parameters.AddWithValue("?",EduDrop.SelectedValue);
-			cmd.Parameters.AddWithValue("?",strsqladd14);
-			cmd.Parameters.AddWithValue("?",strsqladd15);
-			cmd.Parameters.AddWithValue("?",strsqladd16);
-			cmd.Parameters.AddWithValue("?",strsqladd17);
+			cmd.Parameters.AddWithValue("?",SchoolStr);
+			cmd.Parameters.AddWithValue("?",RemarksStr);
+			cmd.Parameters.AddWithValue("?",PhotoStr);
+			cmd.Parameters.AddWithValue("?",IntroductionStr);
 			cmd.ExecuteNonQuery();
 
 			strsql="Update Groups Set MemberNum=MemberNum+1 Where Groupid=" + Convert.ToInt32(GroupDrop.SelectedValue);

@@ -88,17 +88,17 @@ namespace news.admin
 			{
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+Server.MapPath("../"+System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				bool Maintain=false;
+				bool rights=false;
 				strsql="Select Member From Groups Where Groupid="+Convert.ToInt32(Session["Admin"]);
 				cmd=new OleDbCommand(strsql,myconn);
 				myconn.Open();
 				dr=cmd.ExecuteReader();
 				if (dr.Read())
 				{
-					Maintain=Convert.ToBoolean(dr.GetValue(0));
+					rights=Convert.ToBoolean(dr.GetValue(0));
 				}
 				myconn.Close();
-				if (Maintain)
+				if (rights)
 				{
 					if (!this.Page.IsPostBack)
 					{

@@ -147,11 +147,11 @@ namespace news.admin
 		private void DeleteBtn_Click(object sender, System.EventArgs e) 
 		{
 			string IDStr="0";
-			foreach (DataGridItem ItemIndex in MessageGrid.Items)
+			foreach (DataGridItem item in MessageGrid.Items)
 			{
-				System.Web.UI.WebControls.CheckBox DelChk=(System.Web.UI.WebControls.CheckBox) ItemIndex.FindControl("MessageChk");
+				System.Web.UI.WebControls.CheckBox DelChk=(System.Web.UI.WebControls.CheckBox) item.FindControl("MessageChk");
 				if (DelChk.Checked)
-					IDStr+=","+MessageGrid.DataKeys[ItemIndex.ItemIndex];
+					IDStr+=","+MessageGrid.DataKeys[item.ItemIndex];
 			}
 			strsql="Delete * From GuestBook Where id in ("+IDStr+")";
 			cmd=new OleDbCommand(strsql,myconn);

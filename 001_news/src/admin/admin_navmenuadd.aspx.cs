@@ -65,17 +65,17 @@ namespace news.admin
 			{
 				strconn="Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+Server.MapPath("../"+System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
-				bool strclass=false;
+				bool rights=false;
 				strsql="Select Class From Groups Where Groupid="+System.Convert.ToInt32(Session["Admin"]);
 				cmd=new OleDbCommand(strsql,myconn);
 				myconn.Open();
 				dr=cmd.ExecuteReader();
 				if(dr.Read())
 				{
-					strclass=System.Convert.ToBoolean(dr.GetValue(0));
+					rights=System.Convert.ToBoolean(dr.GetValue(0));
 				}
 				myconn.Close();
-				if(strclass)
+				if(rights)
 				{
 					if(!this.IsPostBack)
 					{

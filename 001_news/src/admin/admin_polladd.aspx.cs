@@ -88,17 +88,17 @@ namespace news.admin
 					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
 				//判断是否有管理此页面的权限
-				bool CheckString=false;
+				bool rights=false;
 				strsql="Select Bulletin From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
 				cmd=new OleDbCommand(strsql,myconn);
 				myconn.Open();
 				dr=cmd.ExecuteReader();
 				if (dr.Read())
 				{
-					CheckString=Convert.ToBoolean(dr.GetValue(0));
+					rights=Convert.ToBoolean(dr.GetValue(0));
 				}
 				myconn.Close();
-				if (CheckString==false)
+				if (rights==false)
 				{
 					Response.Write("<script>alert('没有管理此页面的权限。');location.href='admin_main.aspx'</script>");
 					if (Page.IsPostBack)

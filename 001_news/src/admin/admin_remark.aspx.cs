@@ -96,14 +96,14 @@ namespace news.admin
 					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
 				//判断是否有管理此页面的权限
-				bool CheckString=false;
+				bool rights=false;
 				strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
 				cmd=new OleDbCommand(strsql,myconn);
 				myconn.Open();
 				dr=cmd.ExecuteReader();
-				if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
+				if (dr.Read()) {rights=Convert.ToBoolean(dr.GetValue(0));}
 				myconn.Close();
-				if (CheckString==true)
+				if (rights==true)
 				{
 					if (Page.IsPostBack==false)
 						DataLoad();
@@ -194,12 +194,12 @@ namespace news.admin
 		{
 			string Remarks="0";
 			CheckBox RemarkChk;
-			foreach (DataGridItem ItemIndex in RemarkGrid.Items)
+			foreach (DataGridItem item in RemarkGrid.Items)
 			{
-				RemarkChk = (CheckBox)ItemIndex.FindControl("RemarkChk");
+				RemarkChk = (CheckBox)item.FindControl("RemarkChk");
 				if (RemarkChk.Checked==true)
 				{
-					Remarks=Remarks + "," + RemarkGrid.DataKeys[ItemIndex.ItemIndex];
+					Remarks=Remarks + "," + RemarkGrid.DataKeys[item.ItemIndex];
 				}
 			}
 			//删除新闻评论

@@ -87,14 +87,14 @@ namespace news.admin
 					Server.MapPath("../" + System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"]);
 				myconn=new OleDbConnection(strconn);
 				//判断是否有管理此页面的权限
-				bool CheckString=false;
+				bool rights=false;
 				strsql="Select Article From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
 				cmd=new OleDbCommand(strsql,myconn);
 				myconn.Open();
 				dr=cmd.ExecuteReader();
-				if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
+				if (dr.Read()) {rights=Convert.ToBoolean(dr.GetValue(0));}
 				myconn.Close();
-				if (CheckString==true)
+				if (rights==true)
 				{
 					if (Page.IsPostBack==false)
 						DataLoad();

@@ -116,14 +116,14 @@ namespace news.admin
 				if (Page.IsPostBack==false)
 				{
 					//判断是否有管理此页面的权限
-					bool CheckString=false;
+					bool rights=false;
 					strsql="Select Maintain From Groups Where Groupid=" + Convert.ToInt32(Session["Admin"]);
 					cmd=new OleDbCommand(strsql,myconn);
 					myconn.Open();
 					dr=cmd.ExecuteReader();
-					if (dr.Read()) {CheckString=Convert.ToBoolean(dr.GetValue(0));}
+					if (dr.Read()) {rights=Convert.ToBoolean(dr.GetValue(0));}
 					myconn.Close();
-					if (CheckString==true)
+					if (rights==true)
 					{
 						DataLoad();
 					}

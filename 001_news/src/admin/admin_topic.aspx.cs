@@ -6,7 +6,7 @@ namespace news.admin
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using System.Data.OleDb;
-	using HtmlTextFormat=HtmlTextFormat.TextFormat;
+	using HtmlTextFormat;
 	
 	public class admin_topic : System.Web.UI.Page
 	{

@@ -6,7 +6,7 @@ namespace news.admin
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using System.Data.OleDb;
-	using HtmlTextFormat=HtmlTextFormat.TextFormat;
+	using HtmlTextFormat;
 
 	public class admin_topicadd : System.Web.UI.Page
 	{
@@ -76,7 +76,7 @@ namespace news.admin
 
 		private void TopicAddBtn_Click(object sender, System.EventArgs e)
 		{
-			HtmlTextFormat TxtFormat = new HtmlTextFormat();
+			TextFormat TxtFormat = new TextFormat();
 			strsql = "Insert Into aTopic (Topic) Values('" + TxtFormat.InSingleLine(TopicTxt.Text) + "')";
 			cmd = new OleDbCommand(strsql,myconn);
 			myconn.Open();

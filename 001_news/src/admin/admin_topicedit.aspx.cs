@@ -6,7 +6,7 @@ namespace news.admin
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using System.Data.OleDb;
-	using HtmlTextFormat=HtmlTextFormat.TextFormat;
+	using HtmlTextFormat;
 
 	public class admin_topicedit : System.Web.UI.Page
 	{
@@ -14,7 +14,7 @@ namespace news.admin
 		private OleDbConnection myconn;
 		private OleDbCommand cmd;
 		private OleDbDataReader dr;
-		private HtmlTextFormat TxtFormat = new HtmlTextFormat();
+		private TextFormat TxtFormat = new TextFormat();
 		protected System.Web.UI.WebControls.TextBox TopicTxt;
 		protected System.Web.UI.WebControls.RequiredFieldValidator TopicValidator;
 		protected System.Web.UI.WebControls.Button TopicEditBtn;
