@@ -30,8 +30,8 @@ namespace News.Controllers
                 HttpResponseMessage response = await client.GetAsync("?source=" + source + "&sortBy=top&apiKey=YOUR_NEWSAPI_KEY");
                 if (response.IsSuccessStatusCode)
                 {
-                    // The JSON property names must match the lower-case property names of
-                    // ResponseArticle for the fields to be filled.
+                    // The JSON keys fill the ResponseArticle properties of the same name (Json.NET
+                    // matches them ignoring case).
                     var tt = JsonConvert.DeserializeObject<ResponseArticle>(response.Content.ReadAsStringAsync().Result);
                     SourceArticles srcArt = new SourceArticles();
                     // The label comes from the service's "source" field in the response, not from

@@ -8,8 +8,7 @@ namespace News.Models
     public class ApplicationDbContext : IdentityDbContext<ApplicationUser>
     {
         /// <summary>
-        /// The parameterless base constructor uses the connection string named after this context
-        /// type.
+        /// The parameterless base constructor uses the connection string named "DefaultConnection".
         /// </summary>
         public ApplicationDbContext() : base()
         {
