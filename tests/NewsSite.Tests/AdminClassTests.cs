@@ -87,7 +87,7 @@ public class AdminClassTests : IClassFixture<Site>
     public void AGroupWithoutTheClassRightIsRefusedTheClassPages()
     {
         site.Sql("Insert Into Groups (Groupid,GroupName,Article,Bulletin,Class,Member,Link,Maintain) Values (2,'编辑',1,0,0,0,0,0)");
-        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values ('editor','21232F297A57A5A743894A0E4A801FC3',2)");
+        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values ('editor',?,2)", Login.Hash(Login.AdminPass));
         var editor = Login.Admin(site, "editor");
         Assert.Contains("没有管理此页面的权限", editor.Get("/admin/admin_class.aspx"));
         Assert.Contains("没有管理此页面的权限", editor.Get("/admin/admin_classadd.aspx"));

@@ -34,7 +34,7 @@ public class AdminSiteTests : IClassFixture<Site>
     public void AMemberWhoseGroupLacksMaintainSeesItsRightsAndIsRefusedMaintenance()
     {
         site.Sql("Insert Into Groups (Groupid,GroupName,Article,Bulletin,Class,Member,Link,Maintain) Values (2,'编辑组',1,0,0,0,0,0)");
-        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values ('editor','5AEE9DBD2A188839105073571BEE1B1F',2)");
+        site.Sql("Insert Into Member (MemberName,MemberPass,Groupid) Values ('editor',?,2)", Login.Hash("editor"));
         var b = Login.Admin(site, "editor", "editor");
         var home = b.Get("admin_main.aspx");
         Assert.Contains("所属用户组：编辑组", home);

@@ -65,7 +65,7 @@ public class LinkAndMessagePagesTests : IClassFixture<Site>
     public void LinkAddSendsAVisitorNotLoggedInToTheHomePage()
     {
         var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-        var reply = http.GetAsync(new Browser(site).Url + "linkadd.aspx").Result;
+        var reply = http.GetAsync(site.BaseUrl + "linkadd.aspx").Result;
         Assert.EndsWith("/index.aspx", reply.Headers.Location.ToString());
     }
 

@@ -84,7 +84,7 @@ public class PollAndCommentPagesTests : IClassFixture<Site>
     public void RemarkListsTheCommentsAndStoresAMembersComment()
     {
         int id = Article();
-        site.Sql("Insert Into Member (MemberName,MemberPass) Values ('carl','1A1DC91C907325C69271DDF0C944BC72')");
+        site.Sql("Insert Into Member (MemberName,MemberPass) Values ('carl',?)", Login.Hash("pass"));
         var b = new Browser(site);
         Login.Member(b, "carl", "pass");
         var page = b.Get("remark.aspx?id=" + id);
